@@ -1857,5 +1857,19 @@ namespace sm_cig_pdf
 
 
         }
+
+        // importo del modulo SR41 ("8,00", "1.234,56", "40") in cifre, punto e due decimali ("8.00", "1234.56", "40.00")
+        private void gest_campo()
+        {
+            string[] parti = amountText.Trim().Replace(".", "").Split(',');
+            if (parti.Length == 1)
+            {
+                amountText = parti[0] + ".00";
+            }
+            else
+            {
+                amountText = parti[0] + "." + (parti[1] + "00").Substring(0, 2);
+            }
+        }
 	}
 }
