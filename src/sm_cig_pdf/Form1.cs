@@ -257,7 +257,7 @@ namespace sm_cig_pdf
 
             String prog_fie;
             prog_fie = record20.Substring(146, 16) + "/2";
-            Font ffont = FontFactory.GetFont("Helvetica", 12, iTextSharp.text.Font.UNDERLINE, new iTextSharp.text.Color(0, 0, 255));
+            Font ffont = FontFactory.GetFont("Helvetica", 12, iTextSharp.text.Font.UNDERLINE, new iTextSharp.text.BaseColor(0, 0, 255));
             PdfContentByte cb = pdfStamper.GetOverContent(2);
             cb.BeginText();
             cb.SetFontAndSize(ffont.BaseFont, 8);

@@ -159,7 +159,7 @@ namespace sm_cig_pdf
                 }
             }
             num_or = 0;
-            if (!File.Exists(Globals.path_pgm + "\\CIG_orari.txt") || !File.Exists(Globals.path_pgm + "\\itextsharp.dll") || !File.Exists(Globals.path_pgm + "\\SM_CIG.srn"))
+            if (!File.Exists(Globals.path_pgm + "\\CIG_orari.txt") || !File.Exists(Globals.path_pgm + "\\iTextSharp.LGPLv2.Core.dll") || !File.Exists(Globals.path_pgm + "\\SM_CIG.srn"))
             {
                 MessageBox.Show("   Impossibile trovare uno o piu componenti della applicazione !");
                 Environment.Exit(0);

@@ -91,7 +91,7 @@ namespace sm_cig_pdf
 						{
 							Environment.Exit(0);	
 						}
-						ICollection key = pdfReader.AcroFields.Fields.Keys;
+						ICollection key = (ICollection)pdfReader.AcroFields.Fields.Keys;
 						string[] keys = new string[273];
 						key.CopyTo(keys,0);
 							
