@@ -1,0 +1,59 @@
+using System.IO;
+using System.Windows.Forms;
+using iTextSharp.text.pdf;
+using Xunit;
+
+namespace Tests
+{
+    // "Crea PDF da file CIG"
+    public class PdfFromCigTest
+    {
+        internal static void MakePdfs(Ui ui, string cig)
+        {
+            ui.Paths.Enqueue(cig);
+            ui.Run(form =>
+            {
+                Ui.Get<ToolStripMenuItem>(form, "creaPdfDaFileCIGToolStripMenuItem").PerformClick();
+                Ui.Get<Button>(form, "button1").PerformClick();
+            });
+        }
+
+        [Fact]
+        public void EachWorkerGetsAFilledSr41()
+        {
+            Ui ui = new Ui();
+            MakePdfs(ui, Cig.Write(ui.Folder + "_dati", "cig.txt", Cig.TwoWorkers()));
+
+            string folder = ui.Under(Cig.Period);
+            Assert.Contains("Programma terminato regolarmente ! Files PDF creati nella cartella: " + Cig.Period.ToUpper(), ui.Messages);
+            AcroFields rossi = new PdfReader(Path.Combine(folder, "0001_" + Cig.Rossi + ".pdf")).AcroFields;
+            Assert.Equal("ROSSI", rossi.GetField("cognome"));
+            Assert.Equal(Cig.Rossi, rossi.GetField("codfisc"));
+            Assert.Equal(Cig.Azienda, rossi.GetField("MATRICOLA AZ"));
+            Assert.Equal(Cig.Dal.ToString("yyyy"), rossi.GetField("DA1"));
+            Assert.Equal("16,00", rossi.GetField("B1"));
+            Assert.Equal("40,00", rossi.GetField("B_ore_1"));
+            Assert.Equal("9,00", rossi.GetField("B_lun"));
+            Assert.Equal("IT60X0542811101000000123456", rossi.GetField("iban"));
+            Assert.Equal("Trattenute varie GAU2467 €.10,00", rossi.GetField("ev_tratt"));
+            Assert.Equal("13", rossi.GetField("E_MESE_1"));
+            Assert.Equal("8,00", rossi.GetField("PER1"));
+            AcroFields bianchi = new PdfReader(Path.Combine(folder, "0002_" + Cig.Bianchi + ".pdf")).AcroFields;
+            Assert.Equal("LAURA", bianchi.GetField("nome").Trim());
+            Assert.Equal("2", bianchi.GetField("sesso"));
+            Assert.Equal("08,00", bianchi.GetField("B1"));
+            Assert.Equal("", bianchi.GetField("E_MESE_1"));
+            Assert.Equal('%', (char)File.ReadAllBytes(ui.Folder + "\\SM_CIG.srn")[4]);
+        }
+
+        [Fact]
+        public void AFileUnder1440BytesIsRefused()
+        {
+            Ui ui = new Ui();
+            MakePdfs(ui, Cig.Write(ui.Folder + "_dati", "corto.txt", new[] { Cig.Header(), Cig.Company() }));
+
+            Assert.Contains("Il file selezionato non ha una dimensione valida", ui.Messages);
+            Assert.DoesNotContain(Directory.GetFileSystemEntries(ui.Folder), name => Path.GetFileName(name).StartsWith("c:\\CIG_SM\\"));
+        }
+    }
+}
