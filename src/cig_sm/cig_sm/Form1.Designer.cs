@@ -154,6 +154,7 @@ namespace sm_cig_pdf
             this.controlloFileCIGToolStripMenuItem.Name = "controlloFileCIGToolStripMenuItem";
             this.controlloFileCIGToolStripMenuItem.Size = new System.Drawing.Size(220, 22);
             this.controlloFileCIGToolStripMenuItem.Text = "Controllo file CIG";
+            this.controlloFileCIGToolStripMenuItem.Click += new System.EventHandler(this.controlloFileCIGToolStripMenuItem_Click);
             // 
             // creaFileCIToolStripMenuItem
             // 

@@ -18,6 +18,13 @@ namespace sm_cig_pdf
 			button4.Visible = false;
 		}
 
+		private void controlloFileCIGToolStripMenuItem_Click(object sender, EventArgs e)
+		{
+			VariabiliGlobali.Globals.ciclo = "0";
+			Form f = new Form7("");
+			if (VariabiliGlobali.Globals.ciclo != "9") { f.ShowDialog(); }
+		}
+
 		private void creaFileCIGDaPdfToolStripMenuItem_Click(object sender, EventArgs e)
 		{
 			ActiveForm.Text ="Creazione file CIG da SR41 in formato PDF ";

@@ -1,0 +1,43 @@
+using System.Linq;
+using System.Windows.Forms;
+using Xunit;
+
+namespace Tests
+{
+    // "Controllo file CIG"
+    public class CheckCigTest
+    {
+        private static string[] Check(Ui ui, string[] records)
+        {
+            string[] errors = null;
+            ui.Paths.Enqueue(Cig.Write(ui.Folder + "_dati", "cig.txt", records));
+            ui.Forms["Form7"] = form7 =>
+            {
+                errors = Ui.Get<ListBox>(form7, "listBox1").Items.Cast<string>().ToArray();
+                Ui.Press(form7, "Fine");
+            };
+            ui.Run(form => Ui.Get<ToolStripMenuItem>(form, "controlloFileCIGToolStripMenuItem").PerformClick());
+            return errors;
+        }
+
+        [Fact]
+        public void AValidFileHasNoFormalErrors()
+        {
+            Ui ui = new Ui();
+            Assert.Null(Check(ui, Cig.TwoWorkers()));
+            Assert.Contains(ui.Messages, text => text.StartsWith("Il file non presenta errori formali !")
+                && text.Contains("Rec. lavoratori  ... 2") && text.Contains("Rec. mens.corr.    2") && text.Contains("Numero ore totali   24,00"));
+        }
+
+        [Fact]
+        public void WrongCountsAndCodiceFiscaleAreListed()
+        {
+            string[] records = Cig.TwoWorkers();
+            records[9] = Cig.Footer(3, 1, 2, 1);
+            records[6] = Cig.Worker(2, "BIANCHI/LAURA", "19850801", "BNCLRA85M41F205X", "F", "L");
+            string[] errors = Check(new Ui(), records);
+            Assert.Contains("   7 - BIANCHI/LAURA - Carattere di controllo del CF errato", errors);
+            Assert.Contains("  10 - Numero rec.20 diverso da rec.20 presenti nel file", errors);
+        }
+    }
+}
