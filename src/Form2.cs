@@ -15,9 +15,12 @@ namespace sm_cig_pdf
         private System.Windows.Forms.Button button2;
         private System.Windows.Forms.TextBox[] presentatore;
         private string file_00;
+        private Form chiamante;
 
         public Form2()
         {
+            riattiva(null);
+            chiamante = Form.ActiveForm;
             InitializeComponent();
             file_00 = Globals.dove_cig_sm + "\\CIG_SM_00.TXT";
             leggi(presentatore, file_00);
@@ -32,7 +35,30 @@ namespace sm_cig_pdf
         private void button2_Click(object sender, EventArgs e)
         {
             scrivi(presentatore, file_00);
-            this.Close();
+            chiudi(this, chiamante);
+        }
+
+        // sotto X11 la finestra attiva cambia quando il window manager lo annuncia, mentre i chiamanti usano
+        // Form.ActiveForm appena un dialogo si chiude, come su Windows: il dialogo si nasconde e attende che il chiamante sia attivo
+        internal static void chiudi(Form dialogo, Form chiamante)
+        {
+            dialogo.Hide();
+            riattiva(chiamante);
+            dialogo.Close();
+        }
+
+        internal static void riattiva(Form finestra)
+        {
+            if (finestra != null)
+            {
+                finestra.Activate();
+            }
+            DateTime limite = DateTime.Now.AddSeconds(2);
+            while ((Form.ActiveForm == null || (finestra != null && Form.ActiveForm != finestra)) && DateTime.Now < limite)
+            {
+                Application.DoEvents();
+                System.Threading.Thread.Sleep(10);
+            }
         }
 
         // una riga del file per ogni campo, nell'ordine dei campi
@@ -73,7 +99,7 @@ namespace sm_cig_pdf
                 caselle[i].MaxLength = lunghezze[i];
                 caselle[i].Name = "textBox" + (i + 1);
                 caselle[i].Size = new System.Drawing.Size(Math.Min(220, 20 + lunghezze[i] * 8), 20);
-                caselle[i].TabIndex = i;
+                caselle[i].TabIndex = form.Controls.Count;
                 caselle[i].Tag = etichetta;
                 form.Controls.Add(etichetta);
                 form.Controls.Add(caselle[i]);

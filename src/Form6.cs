@@ -17,14 +17,18 @@ namespace sm_cig_pdf
         private System.Windows.Forms.Button button2;
         private System.Windows.Forms.TextBox[] azienda;
         private System.Windows.Forms.TextBox[] periodo;
+        private bool con_periodo = Globals.ciclo == "1";
+        private Form chiamante;
 
         public Form6(string matricola)
         {
+            Form2.riattiva(null);
+            chiamante = Form.ActiveForm;
             InitializeComponent();
-            label2.Visible = Globals.ciclo == "1";
+            label2.Visible = con_periodo;
             foreach (TextBox casella in periodo)
             {
-                casella.Visible = ((Label)casella.Tag).Visible = label2.Visible;
+                casella.Visible = ((Label)casella.Tag).Visible = con_periodo;
             }
             if (matricola != "0000000000")
             {
@@ -63,7 +67,7 @@ namespace sm_cig_pdf
             bool completo = mat.Length == 10;
             for (int i = 0; i < periodo.Length; i++)
             {
-                if (label2.Visible && (i < 2 || i > 5) && periodo[i].Text.Trim().Length != periodo[i].MaxLength)
+                if (con_periodo && (i < 2 || i > 5) && periodo[i].Text.Trim().Length != periodo[i].MaxLength)
                 {
                     completo = false;
                 }
@@ -77,14 +81,14 @@ namespace sm_cig_pdf
             Directory.CreateDirectory(cartella);
             Form2.scrivi(azienda, cartella + "\\" + mat + ".TXT");
             Globals.matazi = mat;
-            if (label2.Visible)
+            if (con_periodo)
             {
                 cartella = cartella + "\\" + periodo[0].Text.Trim() + "_" + periodo[1].Text.Trim() + "_" + periodo[12].Text.Trim() + "_0";
                 Directory.CreateDirectory(cartella);
                 Globals.pathper = cartella + "\\" + cartella.Substring(cartella.Length - 24) + ".TXT";
                 Form2.scrivi(periodo, Globals.pathper);
             }
-            this.Close();
+            Form2.chiudi(this, chiamante);
         }
 
         protected override void Dispose(bool disposing)
