@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Windows.Forms;
 
 namespace Tests
 {
@@ -100,6 +101,23 @@ namespace Tests
                 Worker(2, "BIANCHI/LAURA", "19850801", Bianchi, "F", "L"), Month(2, "0800", "00"),
                 Totals(2, 2400), Footer(2, 1, 2, 1)
             };
+        }
+
+        // Form2 and Form6 answered with the presenter, the company and the period of these files
+        public static void Presenter(Form form2)
+        {
+            Ui.Fill(form2, "presentatore", "STUDIO PRESENTATORE SRL", "12345678901", "VIA ROMA", "1", "MILANO", "MI", "20100",
+                "studio@esempio.it", "02123456", Presentatore);
+            Ui.Press(form2, "Conferma");
+        }
+
+        public static void CompanyAndPeriod(Form form6)
+        {
+            Ui.Fill(form6, "azienda", "OFFICINE RIUNITE SPA", "01234567890", "VIA DANTE", "10", "MONZA", "MB", "20900", Azienda,
+                "ufficio@officine.it", "039123456");
+            Ui.Fill(form6, "periodo", Day(Dal), Day(Al), "123", Day(Dal.AddDays(-20)), "123456789012", Day(Dal.AddDays(-10)),
+                "4000", "5", "00", "4000", "5", "00", Sede, "00");
+            Ui.Press(form6, "Conferma");
         }
 
         public static string Write(string folder, string name, string[] records)

@@ -161,6 +161,7 @@ namespace Tests
             TextBox[] boxes = Get<TextBox[]>(dialog, name);
             for (int i = 0; i < values.Length; i++)
             {
+                Xunit.Assert.True(boxes[i].Visible, name + " " + i + " hidden");
                 boxes[i].Text = values[i];
             }
         }

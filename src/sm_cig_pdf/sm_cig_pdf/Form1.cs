@@ -504,7 +504,7 @@ namespace sm_cig_pdf
                                         {
                                             record20 += "                       " + cod; 
                                         }
-                                        record20 += "           ";
+                                        record20 = (record20 + "           ").Substring(0, 238);
 
 
 
