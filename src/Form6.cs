@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Linq;
 using System.Windows.Forms;
 using VariabiliGlobali;
 
@@ -44,13 +45,13 @@ namespace sm_cig_pdf
             if (mat.Length == 10 && File.Exists(cartella + "\\" + mat + ".TXT"))
             {
                 Form2.leggi(azienda, cartella + "\\" + mat + ".TXT");
-                string modello = Path.GetFullPath(cartella + "\\????????_????????_????_?");
-                string[] periodi = Directory.GetDirectories(Path.GetDirectoryName(modello), Path.GetFileName(modello));
+                string prefisso = Path.GetFullPath(cartella + "\\");
+                string[] periodi = Directory.GetDirectories(Path.GetDirectoryName(prefisso + "x"))
+                    .Where(nome => nome.StartsWith(prefisso, StringComparison.OrdinalIgnoreCase) && nome.Length == prefisso.Length + 24)
+                    .Select(nome => nome + "\\" + nome.Substring(prefisso.Length) + ".TXT").Where(File.Exists).OrderBy(nome => nome).ToArray();
                 if (periodi.Length > 0)
                 {
-                    Array.Sort(periodi);
-                    string ultimo = periodi[periodi.Length - 1];
-                    Form2.leggi(periodo, ultimo + "\\" + ultimo.Substring(ultimo.Length - 24) + ".TXT");
+                    Form2.leggi(periodo, periodi[periodi.Length - 1]);
                 }
             }
         }
