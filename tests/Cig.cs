@@ -111,12 +111,16 @@ namespace Tests
             Ui.Press(form2, "Conferma");
         }
 
+        // the lines of the company and period files, in the order of Form6's boxes
+        public static readonly string[] CompanyLines = { "OFFICINE RIUNITE SPA", "01234567890", "VIA DANTE", "10", "MONZA", "MB", "20900", Azienda,
+            "ufficio@officine.it", "039123456" };
+        public static readonly string[] PeriodLines = { Day(Dal), Day(Al), "123", Day(Dal.AddDays(-20)), "123456789012", Day(Dal.AddDays(-10)),
+            "4000", "5", "00", "4000", "5", "00", Sede, "00" };
+
         public static void CompanyAndPeriod(Form form6)
         {
-            Ui.Fill(form6, "azienda", "OFFICINE RIUNITE SPA", "01234567890", "VIA DANTE", "10", "MONZA", "MB", "20900", Azienda,
-                "ufficio@officine.it", "039123456");
-            Ui.Fill(form6, "periodo", Day(Dal), Day(Al), "123", Day(Dal.AddDays(-20)), "123456789012", Day(Dal.AddDays(-10)),
-                "4000", "5", "00", "4000", "5", "00", Sede, "00");
+            Ui.Fill(form6, "azienda", CompanyLines);
+            Ui.Fill(form6, "periodo", PeriodLines);
             Ui.Press(form6, "Conferma");
         }
 

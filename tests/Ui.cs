@@ -84,7 +84,7 @@ namespace Tests
             });
             thread.SetApartmentState(ApartmentState.STA);
             thread.Start();
-            if (!thread.Join(TimeSpan.FromMinutes(4)))
+            if (!thread.Join(TimeSpan.FromMinutes(2)))
             {
                 throw new TimeoutException("Form1 still running; messages: " + string.Join(" | ", Messages));
             }
@@ -96,6 +96,7 @@ namespace Tests
 
         private void Answer()
         {
+            seen.RemoveWhere(dialog => !dialog.Visible);
             foreach (Form dialog in Application.OpenForms.Cast<Form>().ToList())
             {
                 if (!dialog.Visible || seen.Contains(dialog))

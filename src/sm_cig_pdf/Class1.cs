@@ -274,6 +274,7 @@ namespace sm_cig_pdf
             //  ciclo lettura file sr41
 
             String[] archives = System.IO.Directory.GetFiles(VariabiliGlobali.Globals.pathfile, "*.pdf");
+            Array.Sort(archives); // in ordine di nome come su Windows (NTFS), non nell'ordine del file system
 
             
             foreach (string archive in archives)
@@ -543,7 +544,7 @@ namespace sm_cig_pdf
                                     }
                                     else
                                     {
-                                        amountText = af.GetField("B_doM");
+                                        amountText = af.GetField("B_dom");
                                         gest_campo();
                                         temp = amountText.Split('.');
                                         if (temp[0] != "") { v12 = temp[0].Substring(temp[0].Length - 1, 1) + "," + temp[1]; }

@@ -1,0 +1,72 @@
+using System.IO;
+using System.Linq;
+using System.Windows.Forms;
+using NPOI.HSSF.UserModel;
+using Xunit;
+
+namespace Tests
+{
+    // "Crea file CIG da PDF"
+    public class CigFromPdfTest
+    {
+        // the SR41 forms that "Crea PDF da file CIG" makes of the two workers, in a folder of their own
+        private static string Pdfs(Ui ui, string[] records)
+        {
+            PdfFromCigTest.MakePdfs(ui, Cig.Write(ui.Folder + "_dati", "cig.txt", records));
+            string folder = Directory.CreateDirectory(ui.Folder + "_pdf").FullName;
+            foreach (string pdf in Directory.GetFiles(ui.Under(Cig.Period), "*.pdf"))
+            {
+                File.Move(pdf, Path.Combine(folder, Path.GetFileName(pdf)));
+            }
+            return folder;
+        }
+
+        [Fact]
+        public void TheFormsGiveBackTheWorkersData()
+        {
+            Ui ui = new Ui();
+            string[] original = Cig.TwoWorkers();
+            string pdfs = Pdfs(ui, original);
+            string empty = Directory.CreateDirectory(ui.Folder + "_vuota").FullName;
+            ui.Paths.Enqueue(empty);
+            ui.Paths.Enqueue(pdfs);
+            ui.Messages.Clear();
+            ui.Forms["Form2"] = Cig.Presenter;
+            // the company and its period saved before: typing the matricola brings them back
+            File.WriteAllLines(ui.Under("c:\\CIG_SM\\CIG_AZI_" + Cig.Azienda + "\\" + Cig.Azienda + ".TXT"), Cig.CompanyLines);
+            File.WriteAllLines(ui.Under(Cig.Period + "\\" + Cig.Period.Substring(29) + ".TXT"), Cig.PeriodLines);
+            ui.Forms["Form6"] = form6 =>
+            {
+                Ui.Get<TextBox[]>(form6, "azienda")[7].Text = Cig.Azienda;
+                Ui.Press(form6, "Conferma");
+            };
+            ui.Forms["Form7"] = form7 => Ui.Press(form7, "Fine");
+            ui.Run(form =>
+            {
+                Ui.Get<ToolStripMenuItem>(form, "creaFileCIGDaPdfToolStripMenuItem").PerformClick();
+                Ui.Get<Button>(form, "button3").PerformClick();
+            });
+
+            Assert.Equal("La cartella selezionata non contiene pdf !", ui.Messages[0]);
+            string name = "\\SR41__" + Cig.Azienda + "_" + Cig.Dal.ToString("MM") + "_" + Cig.Dal.Year + ".TXT";
+            string[] records = File.ReadAllLines(ui.Under(Cig.Period + name));
+            Assert.Equal(new[] { "00", "10", "20", "40", "50", "20", "40", "80", "90" }, records.Select(record => record.Substring(0, 2)));
+            foreach (int[] pair in new[] { new[] { 2, 2 }, new[] { 6, 5 } })
+            {
+                Assert.Equal(original[pair[0]].Substring(0, 186), records[pair[1]].Substring(0, 186));
+                Assert.Equal(original[pair[0]].Substring(200), records[pair[1]].Substring(200));
+            }
+            Assert.Equal(original[4].Substring(0, 133) + original[4].Substring(141), records[3].Substring(0, 133) + records[3].Substring(141));
+            Assert.Equal(original[5], records[4]);
+            Assert.Equal(original[7].Substring(0, 133) + original[7].Substring(141), records[6].Substring(0, 133) + records[6].Substring(141));
+            Assert.Equal(original[8], records[7]);
+            Assert.Contains("Creazione file CIG eseguita regolarmente:" + Cig.Period + "\\ SR41__" + name.Substring(7), ui.Messages);
+            Assert.Contains(ui.Messages, text => text.StartsWith("Il file non presenta errori formali !"));
+            HSSFWorkbook copy = new HSSFWorkbook(File.OpenRead(ui.Under(Cig.Period + "\\" + Cig.Azienda + ".xls")));
+            Assert.Equal(Cig.Bianchi, copy.GetSheet("CIG_20").GetRow(2).GetCell(11).StringCellValue);
+            Assert.Equal("16", copy.GetSheet("CIG_40").GetRow(1).GetCell(10).ToString());
+            Assert.Equal(2, copy.GetSheet("CIG_40").LastRowNum);
+            Assert.Equal("13", copy.GetSheet("CIG_50").GetRow(1).GetCell(5).ToString());
+        }
+    }
+}
