@@ -161,6 +161,7 @@ namespace sm_cig_pdf
             this.creaFileCIToolStripMenuItem.Name = "creaFileCIToolStripMenuItem";
             this.creaFileCIToolStripMenuItem.Size = new System.Drawing.Size(220, 22);
             this.creaFileCIToolStripMenuItem.Text = "Crea file XML detrazioni";
+            this.creaFileCIToolStripMenuItem.Click += new System.EventHandler(this.creaFileCIToolStripMenuItem_Click);
             // 
             // button3
             // 

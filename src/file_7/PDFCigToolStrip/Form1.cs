@@ -25,6 +25,12 @@ namespace sm_cig_pdf
 			if (VariabiliGlobali.Globals.ciclo != "9") { f.ShowDialog(); }
 		}
 
+		private void creaFileCIToolStripMenuItem_Click(object sender, EventArgs e)
+		{
+			Form f = new Form8("");
+			f.ShowDialog();
+		}
+
 		private void creaFileCIGDaPdfToolStripMenuItem_Click(object sender, EventArgs e)
 		{
 			ActiveForm.Text ="Creazione file CIG da SR41 in formato PDF ";
