@@ -13,7 +13,7 @@ namespace Tests
         {
             Directory.CreateDirectory(ui.Folder + "_dati");
             string file = Path.Combine(ui.Folder + "_dati", "lavoratori.xls");
-            File.Copy(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "sm_cig.xls"), file);
+            File.Copy(Path.Combine(Ui.Bin, "sm_cig.xls"), file);
             return file;
         }
 

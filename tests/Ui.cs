@@ -23,17 +23,20 @@ namespace Tests
         // the program's own dialogs (Form2, Form6, Form7, Form8) by type name
         public readonly Dictionary<string, Action<Form>> Forms = new Dictionary<string, Action<Form>>();
         private readonly HashSet<Form> seen = new HashSet<Form>();
+        // every dialog shown, disposed at the end: Mono finalizing them at exit, after GDI+ has stopped, ends the run in error
+        private readonly HashSet<Form> shown = new HashSet<Form>();
+        // the build output, where the program's files are
+        public static readonly string Bin = Path.GetDirectoryName(typeof(Ui).Assembly.Location);
 
         public Ui()
         {
             Folder = Path.Combine(Path.GetTempPath(), "sm_cig_" + Guid.NewGuid().ToString("N").Substring(0, 8), "sm_cig_pdf");
             Directory.CreateDirectory(Folder);
-            string bin = AppDomain.CurrentDomain.BaseDirectory;
             foreach (string name in new[] { "CIG_orari.txt", "SM_CIG.srn", "iTextSharp.LGPLv2.Core.dll", "sm_cig.xls" })
             {
-                if (File.Exists(Path.Combine(bin, name)))
+                if (File.Exists(Path.Combine(Bin, name)))
                 {
-                    File.Copy(Path.Combine(bin, name), Folder + "\\" + name);
+                    File.Copy(Path.Combine(Bin, name), Folder + "\\" + name);
                 }
             }
             Directory.SetCurrentDirectory(Folder);
@@ -81,6 +84,10 @@ namespace Tests
                     error = ex;
                 }
                 timer.Stop();
+                foreach (Form dialog in shown)
+                {
+                    dialog.Dispose();
+                }
             });
             thread.SetApartmentState(ApartmentState.STA);
             thread.Start();
@@ -103,6 +110,7 @@ namespace Tests
                 {
                     continue;
                 }
+                shown.Add(dialog);
                 string kind = dialog.GetType().Name;
                 if (kind == "MessageBoxForm")
                 {

@@ -18,7 +18,7 @@ namespace Tests
         {
             Directory.CreateDirectory(ui.Folder + "_dati");
             string workbook = Path.Combine(ui.Folder + "_dati", "detrazioni.xls");
-            File.Copy(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "sm_cig.xls"), workbook);
+            File.Copy(Path.Combine(Ui.Bin, "sm_cig.xls"), workbook);
             foreach (object[] worker in new[] { new object[] { 1, "ROSSI", "MARIO", Cig.Rossi, 1980 }, new object[] { 2, "BIANCHI", "LAURA", Cig.Bianchi, 1985 } })
             {
                 Excel.Add(workbook, "CIG_20", "PROG_IND", worker[0], "COGNOME", worker[1], "NOME", worker[2], "COD_FISC", worker[3],
