@@ -1,7 +1,7 @@
 // Stand-in for the Jet OLE DB provider (Microsoft.Jet.OLEDB.4.0, "Excel 8.0; HDR=YES"), which exists only on Windows:
 // the System.Data.OleDb members that sm_cig_pdf calls, working on the .xls file named by "Data Source" through NPOI.
 // The first row of a sheet holds the column names; cells come out as Jet hands them (number: double, date: DateTime,
-// text: string, empty: DBNull). Statements: SELECT COUNT(*) | * | columns FROM [Sheet$] [WHERE column = or > value],
+// text: string, empty: DBNull). Statements: SELECT COUNT(*) | * | column FROM [Sheet$] [WHERE column = or > value],
 // INSERT INTO [Sheet$] (columns) VALUES (? or 'text', ...), the row written to the file at once.
 // Compiled into the program only where the real provider is missing (see src/sm_cig_pdf.csproj).
 using System.Collections.Generic;
@@ -72,7 +72,6 @@ namespace System.Data.OleDb
 
     public class OleDbParameter
     {
-        public string ParameterName { get; set; }
         public object Value { get; set; }
     }
 
@@ -80,13 +79,13 @@ namespace System.Data.OleDb
     {
         public OleDbParameter AddWithValue(string parameterName, object value)
         {
-            OleDbParameter parameter = new OleDbParameter { ParameterName = parameterName, Value = value };
+            OleDbParameter parameter = new OleDbParameter { Value = value };
             Add(parameter);
             return parameter;
         }
     }
 
-    public class OleDbCommand : IDisposable
+    public class OleDbCommand
     {
         private static readonly Regex select = new Regex(@"^\s*SELECT\s+(?<what>.+?)\s+FROM\s+\[(?<sheet>[^\]]+)\$\](\s+WHERE\s+(?<column>\w+)\s*(?<op>[=>])\s*(?<value>\S+))?\s*$", RegexOptions.IgnoreCase);
         private static readonly Regex insert = new Regex(@"^\s*INSERT\s+INTO\s+\[(?<sheet>[^\]]+)\$\]\s*\((?<columns>[^)]*)\)\s*VALUES\s*\((?<values>[^)]*)\)\s*$", RegexOptions.IgnoreCase);
@@ -124,14 +123,10 @@ namespace System.Data.OleDb
             return new OleDbDataReader(header, rows);
         }
 
+        // the program asks only SELECT COUNT(*) of it
         public object ExecuteScalar()
         {
-            OleDbDataReader reader = ExecuteReader();
-            if (Parse(select).Groups["what"].Value.Replace(" ", "").ToUpperInvariant() == "COUNT(*)")
-            {
-                return reader.Count;
-            }
-            return reader.Read() ? reader[Parse(select).Groups["what"].Value.Trim('[', ']', ' ')] : null;
+            return ExecuteReader().Count;
         }
 
         public int ExecuteNonQuery()
@@ -158,10 +153,6 @@ namespace System.Data.OleDb
             }
             Connection.Save();
             return 1;
-        }
-
-        public void Dispose()
-        {
         }
 
         private Match Parse(Regex form)
