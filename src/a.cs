@@ -378,7 +378,7 @@ namespace sm_cig_pdf
                                     }
                                     if (rec_10.Substring(183, 5) == "00000" && rec_10.Substring(188, 5) == "00000")
                                     {
-                                        rec_10 = rec_10.Substring(0, 183) + "4000540005" + rec_10.Substring(193, 47);
+                                        rec_10 = rec_10.Substring(0, 183) + "4000540005" + rec_10.Substring(193);
                                         rec_sm = rec_10;
                                     }
                                     num_10++;
@@ -1274,6 +1274,7 @@ namespace sm_cig_pdf
             {
                 num_err++;
                 listBox1.Items.Add(prefisso(num_rec) + " - " + cognono + " - Record anagrafico < 238 byte");
+                rec_sm = rec_sm.PadRight(238);
             }
             try
             {
@@ -1527,7 +1528,7 @@ namespace sm_cig_pdf
             try
             {
                 int sind = Convert.ToInt32(rec_sm.Substring(182, 4));
-                if (sind > 0 && sind < 100 && sind > 3500)
+                if (sind > 0 && (sind < 100 || sind > 3500))
                 {
                     num_err++;
                     listBox1.Items.Add(prefisso(num_rec) + " - " + cognono + " - Codice sindacato non valido");
@@ -2270,7 +2271,7 @@ namespace sm_cig_pdf
             try
             {
                 int sind = Convert.ToInt32(rec_sm.Substring(111, 4));
-                if (sind > 0 && sind < 100 && sind > 3500)
+                if (sind > 0 && (sind < 100 || sind > 3500))
                 {
                     num_err++;
                     listBox1.Items.Add(prefisso(num_rec) + " - " + cognono + " - Codice sindacato  rec.40 non valido");
@@ -2627,7 +2628,7 @@ namespace sm_cig_pdf
                     try
                     {
                         int sind = Convert.ToInt32(rec_sm.Substring(prog_ma + 53, 4));
-                        if (sind > 0 && Convert.ToInt32(rec_sm.Substring(prog_ma + 57, 4)) < 100 && sind > 3500)
+                        if (sind > 0 && (sind < 100 || sind > 3500))
                         {
                             num_err++;
                             listBox1.Items.Add(rif + " -  Mens.agg. " + ciclo_ma + " codice sindacato non valido");

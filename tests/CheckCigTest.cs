@@ -39,5 +39,23 @@ namespace Tests
             Assert.Contains("   7 - BIANCHI/LAURA - Carattere di controllo del CF errato", errors);
             Assert.Contains("  10 - Numero rec.20 diverso da rec.20 presenti nel file", errors);
         }
+
+        [Fact]
+        public void AShortWorkerRecordAndInvalidUnionCodesAreListed()
+        {
+            string[] records = Cig.TwoWorkers();
+            // no schedule in the company record: the check takes 40 hours in 5 days for both
+            records[1] = Cig.Record(records[1], 183, "0000000000");
+            // Rossi's record cut short: the file is no longer read 240 bytes at a time but a line at a time
+            records[2] = records[2].Substring(0, 200);
+            records[4] = Cig.Record(records[4], 111, "0050");
+            records[5] = Cig.Record(records[5], 61, "0050");
+            records[6] = Cig.Record(records[6], 182, "0050");
+            string[] errors = Check(new Ui(), records);
+            Assert.Contains("   3 - ROSSI/MARIO - Record anagrafico < 238 byte", errors);
+            Assert.Contains("   5 - ROSSI/MARIO - Codice sindacato  rec.40 non valido", errors);
+            Assert.Contains("   6 - ROSSI/MARIO -  Mens.agg. 1 codice sindacato non valido", errors);
+            Assert.Contains("   7 - BIANCHI/LAURA - Codice sindacato non valido", errors);
+        }
     }
 }
