@@ -1,4 +1,5 @@
 using System.IO;
+using System.Linq;
 using System.Windows.Forms;
 using iTextSharp.text.pdf;
 using Xunit;
@@ -54,6 +55,44 @@ namespace Tests
 
             Assert.Contains("Il file selezionato non ha una dimensione valida", ui.Messages);
             Assert.DoesNotContain(Directory.GetFileSystemEntries(ui.Folder), name => Path.GetFileName(name).StartsWith("c:\\CIG_SM\\"));
+        }
+
+        [Fact]
+        public void AnsweringNoAsksAgainForTheNextFolder()
+        {
+            Ui ui = new Ui();
+            string next = Cig.Period.Substring(0, Cig.Period.Length - 1) + "1";
+            foreach (string folder in new[] { Cig.Period, next })
+            {
+                Directory.CreateDirectory(ui.Under(folder));
+                File.WriteAllText(Path.Combine(ui.Under(folder), "vecchio.pdf"), "");
+            }
+            ui.Reply = text => text.Contains(Cig.Period + " ") ? "No" : null;
+            MakePdfs(ui, Cig.Write(ui.Folder + "_dati", "cig.txt", Cig.TwoWorkers()));
+
+            Assert.Equal(2, ui.Messages.Count(text => text.StartsWith("File gia' presenti:")));
+            Assert.True(File.Exists(Path.Combine(ui.Under(Cig.Period), "vecchio.pdf")));
+            Assert.Equal(new[] { "0001_" + Cig.Rossi + ".pdf", "0002_" + Cig.Bianchi + ".pdf" },
+                Directory.GetFiles(ui.Under(next)).Select(Path.GetFileName).OrderBy(name => name));
+        }
+
+        [Fact]
+        public void NoScheduleAndEightMonthsInALineEndedFileStillMakeTheForms()
+        {
+            Ui ui = new Ui();
+            string[] records = Cig.TwoWorkers();
+            records[1] = Cig.Record(records[1], 183, "0000000000");
+            records[4] = string.Join("\n", Enumerable.Repeat(records[4], 8));
+            Directory.CreateDirectory(ui.Folder + "_dati");
+            string cig = Path.Combine(ui.Folder + "_dati", "cig.txt");
+            File.WriteAllText(cig, string.Join("\n", records) + "\n");
+            MakePdfs(ui, cig);
+
+            Assert.Contains("Programma terminato regolarmente ! Files PDF creati nella cartella: " + Cig.Period.ToUpper(), ui.Messages);
+            Assert.Equal(2, ui.Messages.Count(text => text.EndsWith(" : Numero Mens.Corr. superiore a 6")));
+            AcroFields rossi = new PdfReader(Path.Combine(ui.Under(Cig.Period), "0001_" + Cig.Rossi + ".pdf")).AcroFields;
+            Assert.Equal("40,00", rossi.GetField("B_ore_1"));
+            Assert.Equal("16,00", rossi.GetField("B6"));
         }
     }
 }

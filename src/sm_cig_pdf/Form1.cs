@@ -488,6 +488,7 @@ namespace sm_cig_pdf
                         if (risp.ToString() == "No")
                         {
                             prog = prog + 1;
+                            ris_ser = 0;
                             pdf_folder = VariabiliGlobali.Globals.dove_cig_sm + "\\CIG_AZI_" + record10.Substring(2, 10) + "\\" + record10.Substring(127, 8) + "_" + record10.Substring(135, 8) + "_" + record90.Substring(2, 4) + "_" + prog.ToString().Trim();
                             if (System.IO.Directory.Exists(pdf_folder) == false)
                             {

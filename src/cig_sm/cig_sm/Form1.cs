@@ -42,7 +42,7 @@ namespace sm_cig_pdf
         private int errw;
         private char[] riga = new char[240];
         private int prog_mc = 0;
-        private int[] totore = new int[7];
+        private int[] totore = new int[240];
 
         private string rec_00;
         private string record10;
@@ -301,7 +301,7 @@ namespace sm_cig_pdf
                         if (record10.Substring(183, 5) == "00000" && record10.Substring(188, 5) != "00000")
                         { record10 = record10.Substring(0, 183) + record10.Substring(188, 5) + record10.Substring(188, 50); }
                         if (record10.Substring(183, 5) == "00000" && record10.Substring(188, 5) == "00000")
-                        { record10 = record10.Substring(0, 183) + "4000540005" + record10.Substring(193, 47); }
+                        { record10 = record10.Substring(0, 183) + "4000540005" + record10.Substring(193); }
                      
                         gest_folder();
                         while (eofsw != 1)
