@@ -34,15 +34,21 @@ namespace Tests
             return ui.Under(Cig.Period + "\\SR41_" + Cig.Azienda + "_" + Cig.Dal.ToString("MM") + "_" + Cig.Dal.Year + ".TXT");
         }
 
+        // Rossi, paid by bank with this account number
+        private static void AddRossi(string workbook, string account)
+        {
+            Excel.Add(workbook, "CIG_20", "PROG_IND", 1, "COGNOME", "ROSSI", "NOME", "MARIO", "DATA NASCITA", new DateTime(1980, 1, 1),
+                "COMUNE NASCITA", "MILANO", "PROV_NASCITA", "MI", "SESSO", "M", "INDIRIZZO", "VIA VERDI 1", "CAP", 20100, "COMUNE RES", "MILANO",
+                "PROV_RES", "MI", "COD_FISC", Cig.Rossi, "QUALIFICA", 1, "DATA ASSUNZIONE", new DateTime(2010, 1, 1), "STATO CIVILE", 1,
+                "TIT PENS", "N", "TIT STUDIO", 3, "LOC_PAGAM", "C", "CIN", "X", "ABI", 5428, "CAB", 11101, "CC", account);
+        }
+
         [Fact]
         public void TwoWorkersMakeACigFileWithoutFormalErrors()
         {
             Ui ui = new Ui();
             string workbook = Model(ui);
-            Excel.Add(workbook, "CIG_20", "PROG_IND", 1, "COGNOME", "ROSSI", "NOME", "MARIO", "DATA NASCITA", new DateTime(1980, 1, 1),
-                "COMUNE NASCITA", "MILANO", "PROV_NASCITA", "MI", "SESSO", "M", "INDIRIZZO", "VIA VERDI 1", "CAP", 20100, "COMUNE RES", "MILANO",
-                "PROV_RES", "MI", "COD_FISC", Cig.Rossi, "QUALIFICA", 1, "DATA ASSUNZIONE", new DateTime(2010, 1, 1), "STATO CIVILE", 1,
-                "TIT PENS", "N", "TIT STUDIO", 3, "LOC_PAGAM", "C", "CIN", "X", "ABI", 5428, "CAB", 11101, "CC", "000000123456");
+            AddRossi(workbook, "000000123456");
             Excel.Add(workbook, "CIG_20", "PROG_IND", 2, "COGNOME", "BIANCHI", "NOME", "LAURA", "DATA NASCITA", new DateTime(1985, 8, 1),
                 "COMUNE NASCITA", "MILANO", "PROV_NASCITA", "MI", "SESSO", "F", "INDIRIZZO", "VIA VERDI 1", "CAP", 20100, "COMUNE RES", "MILANO",
                 "PROV_RES", "MI", "COD_FISC", Cig.Bianchi, "QUALIFICA", 1, "DATA ASSUNZIONE", new DateTime(2010, 1, 1), "STATO CIVILE", 1,
@@ -79,13 +85,44 @@ namespace Tests
         }
 
         [Fact]
-        public void AWorkbookWithoutWorkersMakesNoFile()
+        public void BankCoordinatesWithSpacesAndBrokenRowsLoseOnlyTheirOwnData()
+        {
+            Ui ui = new Ui();
+            string workbook = Model(ui);
+            AddRossi(workbook, "0000 0123456");
+            DateTime detrazioni = new DateTime(DateTime.Today.Year, 1, 1);
+            Excel.Add(workbook, "CIG_40", "PROG_IND", 1, "ANNO MENSILITA", Cig.Dal.Year, "MESE MENSILITA", Cig.Dal.Month, "TIPO INT", 0,
+                "ORE SET2", 16, "RET ORARIA", 9.5, "RET MENS", 1500, "LSU", "N", "GG FISC", 20, "INIZIO APPL DETR", detrazioni, "DETR A11", "N");
+            // a month with text where a number goes, and an extra month the same
+            Excel.Add(workbook, "CIG_40", "PROG_IND", 1, "ANNO MENSILITA", Cig.Dal.Year, "MESE MENSILITA", Cig.Dal.Month, "TIPO INT", 0,
+                "RET ORARIA", 9.5, "NUM FIGLI", "due");
+            Excel.Add(workbook, "CIG_50", "PROG_IND", 1, "INIZIO MA1", new DateTime(2015, 1, 1), "FINE MA1", new DateTime(2015, 6, 30),
+                "ANNO MA1", 2015, "MA1", 13, "ORE MA1", 8, "RATEO MA1", "nove");
+            ui.Forms["Form7"] = form7 => Ui.Press(form7, "Fine");
+
+            MakeCig(ui, workbook);
+
+            Assert.Contains("Cancellata la coordinata bancaria di ROSSI/MARIO: contiene degli spazi !", ui.Messages);
+            string[] records = File.ReadAllLines(CigFile(ui));
+            Assert.Equal(new[] { "00", "10", "20", "40", "80", "90" }, records.Select(record => record.Substring(0, 2)));
+            Assert.All(records, record => Assert.Equal(238, record.Length));
+            Assert.Equal(Cig.Rossi, records[2].Substring(146, 16));
+            Assert.Equal(new string(' ', 23) + "L", records[2].Substring(203, 24));
+        }
+
+        [Fact]
+        public void AWorkbookWithoutWorkersOrAFileThatIsNoWorkbookMakesNoFile()
         {
             Ui ui = new Ui();
             MakeCig(ui, Model(ui));
 
             Assert.Equal(new[] { "Prima attivazione: proseguire ?", "Non esistono dati anagrafici" }, ui.Messages);
             Assert.DoesNotContain(Directory.GetFileSystemEntries(ui.Folder), name => Path.GetFileName(name).StartsWith("c:\\CIG_SM\\CIG_AZI_"));
+
+            ui = new Ui();
+            MakeCig(ui, Cig.Write(ui.Folder + "_dati", "lavoratori.xls", Cig.TwoWorkers()));
+
+            Assert.Equal(new[] { "Prima attivazione: proseguire ?", "Il file selezionato non è valido" }, ui.Messages);
         }
     }
 }

@@ -72,10 +72,9 @@ namespace sm_cig_pdf
                 decimal ore_tot_rec20 = 0;
 
                 OleDbCommand Xlcm = new OleDbCommand("SELECT COUNT(*) FROM [CIG_20$] WHERE PROG_IND > 0", xlsConn);
-                xlsConn.Open();
-
                 try
                 {
+                    xlsConn.Open();
 
                     max_rec = Convert.ToInt32(Xlcm.ExecuteScalar().ToString());
                     Xlcm.CommandText = "SELECT COUNT(*) FROM [CIG_30$] WHERE PROG_IND > 0";
@@ -468,33 +467,37 @@ namespace sm_cig_pdf
                                             }
 
 
-                                            String caratteri = "0123456789ABCDEFGHIJKLMNOPQRSTUVWXYZ";
-                                            String stringa = "";
-                                            String iban = record20.Substring(203, 23) + "IT00";
-
-                                            for (int y = 0; y < iban.Length; y++)
+                                            // coordinata cancellata: pagamento L, senza IBAN
+                                            if (record20.Substring(226, 1) != "L")
                                             {
-                                                stringa += caratteri.IndexOf(iban.Substring(y, 1));
-                                            }
+                                                String caratteri = "0123456789ABCDEFGHIJKLMNOPQRSTUVWXYZ";
+                                                String stringa = "";
+                                                String iban = record20.Substring(203, 23) + "IT00";
 
-                                            int divisore = 97;
-                                            String esito = "";
-                                            for (int z = 0; z < stringa.Length; z++)
-                                            {
-                                                esito += stringa.Substring(z, 1);
-                                                if (Convert.ToInt32(esito) < divisore)
+                                                for (int y = 0; y < iban.Length; y++)
                                                 {
+                                                    stringa += caratteri.IndexOf(iban.Substring(y, 1));
                                                 }
-                                                else
+
+                                                int divisore = 97;
+                                                String esito = "";
+                                                for (int z = 0; z < stringa.Length; z++)
                                                 {
-                                                    esito = (Convert.ToInt32(esito) % divisore).ToString();
+                                                    esito += stringa.Substring(z, 1);
+                                                    if (Convert.ToInt32(esito) < divisore)
+                                                    {
+                                                    }
+                                                    else
+                                                    {
+                                                        esito = (Convert.ToInt32(esito) % divisore).ToString();
+                                                    }
                                                 }
+                                                stringa = (98 - Convert.ToInt32(esito)).ToString();
+                                                stringa = "0" + stringa;
+                                                stringa = stringa.Substring(stringa.Length - 2, 1) + stringa.Substring(stringa.Length - 1, 1);
+                                                record20 = record20.ToString().Substring(0, 230) + "IT";
+                                                record20 = record20.ToString().Substring(0, 232) + stringa;
                                             }
-                                            stringa = (98 - Convert.ToInt32(esito)).ToString();
-                                            stringa = "0" + stringa;
-                                            stringa = stringa.Substring(stringa.Length - 2, 1) + stringa.Substring(stringa.Length - 1, 1);
-                                            record20 = record20.ToString().Substring(0, 230) + "IT";
-                                            record20 = record20.ToString().Substring(0, 232) + stringa;
 
 
 
@@ -1049,6 +1052,7 @@ namespace sm_cig_pdf
                                     catch (Exception ex)
                                     {
                                         MessageBox.Show("Errore rec.40:" + ex.Message);
+                                        records40[cont_cig_40] = null;
                                         errw++;
                                     }
                                     finally
@@ -1582,6 +1586,7 @@ namespace sm_cig_pdf
                                         catch (Exception ex)
                                         {
                                             MessageBox.Show("Errore rec.50: " + ex.Message);
+                                            cont_cig_50 = 0;
                                             errw++;
                                         }
                                         finally
