@@ -1,6 +1,7 @@
 using System.IO;
 using System.Linq;
 using System.Windows.Forms;
+using iTextSharp.text.pdf;
 using NPOI.HSSF.UserModel;
 using Xunit;
 
@@ -21,18 +22,18 @@ namespace Tests
             return folder;
         }
 
-        [Fact]
-        public void TheFormsGiveBackTheWorkersData()
+        private static readonly string Name = "\\SR41__" + Cig.Azienda + "_" + Cig.Dal.ToString("MM") + "_" + Cig.Dal.Year + ".TXT";
+
+        // "Crea file CIG da PDF" answered with these folders, the company and its period saved before; the records of the file it writes
+        private static string[] CigOf(Ui ui, params string[] folders)
         {
-            Ui ui = new Ui();
-            string[] original = Cig.TwoWorkers();
-            string pdfs = Pdfs(ui, original);
-            string empty = Directory.CreateDirectory(ui.Folder + "_vuota").FullName;
-            ui.Paths.Enqueue(empty);
-            ui.Paths.Enqueue(pdfs);
+            foreach (string folder in folders)
+            {
+                ui.Paths.Enqueue(folder);
+            }
             ui.Messages.Clear();
             ui.Forms["Form2"] = Cig.Presenter;
-            // the company and its period saved before: typing the matricola brings them back
+            // typing the matricola brings the company and its period back
             File.WriteAllLines(ui.Under("c:\\CIG_SM\\CIG_AZI_" + Cig.Azienda + "\\" + Cig.Azienda + ".TXT"), Cig.CompanyLines);
             File.WriteAllLines(ui.Under(Cig.Period + "\\" + Cig.Period.Substring(29) + ".TXT"), Cig.PeriodLines);
             ui.Forms["Form6"] = form6 =>
@@ -46,10 +47,18 @@ namespace Tests
                 Ui.Get<ToolStripMenuItem>(form, "creaFileCIGDaPdfToolStripMenuItem").PerformClick();
                 Ui.Get<Button>(form, "button3").PerformClick();
             });
+            return File.ReadAllLines(ui.Under(Cig.Period + Name));
+        }
+
+        [Fact]
+        public void TheFormsGiveBackTheWorkersData()
+        {
+            Ui ui = new Ui();
+            string[] original = Cig.TwoWorkers();
+            string pdfs = Pdfs(ui, original);
+            string[] records = CigOf(ui, Directory.CreateDirectory(ui.Folder + "_vuota").FullName, pdfs);
 
             Assert.Equal("La cartella selezionata non contiene pdf !", ui.Messages[0]);
-            string name = "\\SR41__" + Cig.Azienda + "_" + Cig.Dal.ToString("MM") + "_" + Cig.Dal.Year + ".TXT";
-            string[] records = File.ReadAllLines(ui.Under(Cig.Period + name));
             Assert.Equal(new[] { "00", "10", "20", "40", "50", "20", "40", "80", "90" }, records.Select(record => record.Substring(0, 2)));
             foreach (int[] pair in new[] { new[] { 2, 2 }, new[] { 6, 5 } })
             {
@@ -60,13 +69,35 @@ namespace Tests
             Assert.Equal(original[5], records[4]);
             Assert.Equal(original[7].Substring(0, 133) + original[7].Substring(141), records[6].Substring(0, 133) + records[6].Substring(141));
             Assert.Equal(original[8], records[7]);
-            Assert.Contains("Creazione file CIG eseguita regolarmente:" + Cig.Period + "\\ SR41__" + name.Substring(7), ui.Messages);
+            Assert.Contains("Creazione file CIG eseguita regolarmente:" + Cig.Period + "\\ SR41__" + Name.Substring(7), ui.Messages);
             Assert.Contains(ui.Messages, text => text.StartsWith("Il file non presenta errori formali !"));
             HSSFWorkbook copy = new HSSFWorkbook(File.OpenRead(ui.Under(Cig.Period + "\\" + Cig.Azienda + ".xls")));
             Assert.Equal(Cig.Bianchi, copy.GetSheet("CIG_20").GetRow(2).GetCell(11).StringCellValue);
             Assert.Equal("16", copy.GetSheet("CIG_40").GetRow(1).GetCell(10).ToString());
             Assert.Equal(2, copy.GetSheet("CIG_40").LastRowNum);
             Assert.Equal("13", copy.GetSheet("CIG_50").GetRow(1).GetCell(5).ToString());
+        }
+
+        [Fact]
+        public void AnIbanWithSpacesIsCancelledAndTheWorkerPaidInCash()
+        {
+            Ui ui = new Ui();
+            string pdfs = Pdfs(ui, Cig.TwoWorkers());
+            string rossi = Path.Combine(pdfs, "0001_" + Cig.Rossi + ".pdf");
+            PdfReader form = new PdfReader(File.ReadAllBytes(rossi));
+            using (FileStream output = File.Create(rossi))
+            {
+                PdfStamper stamper = new PdfStamper(form, output);
+                stamper.AcroFields.SetField("iban", "IT60X0542811101000 00123456");
+                stamper.Close();
+            }
+            string[] records = CigOf(ui, pdfs);
+
+            Assert.Contains("Cancellata la coordinata bancaria di ROSSI/MARIO: contiene degli spazi !", ui.Messages);
+            Assert.Equal(new[] { "00", "10", "20", "40", "50", "20", "40", "80", "90" }, records.Select(record => record.Substring(0, 2)));
+            Assert.Equal(238, records[2].Length);
+            Assert.Equal(Cig.Rossi, records[2].Substring(146, 16));
+            Assert.Equal(new string(' ', 23) + "L", records[2].Substring(203, 24));
         }
     }
 }

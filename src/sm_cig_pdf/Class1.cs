@@ -614,7 +614,10 @@ namespace sm_cig_pdf
                                             MessageBox.Show("Assente codice sindacato !  Lav. " + textBox1.Text);
                                             codsind = "0000";
                                         }
-                                        codsind = ("0000" + af.GetField("cod_sind").Trim()).Substring(af.GetField("cod_sind").Trim().Length, 4);
+                                        else
+                                        {
+                                            codsind = ("0000" + af.GetField("cod_sind").Trim()).Substring(af.GetField("cod_sind").Trim().Length, 4);
+                                        }
                                     }
                                     else
                                     {
@@ -730,38 +733,42 @@ namespace sm_cig_pdf
                                             else { record_20 += coord_ban + amountText + "       "; }
                                         }
 
-                                        record_20 = record_20.ToString().Substring(0, 227) + "   ";
-
-                                        // CALCOLO CHECK BIT
-
-                                        String decod = "0123456789ABCDEFGHIJKLMNOPQRSTUVWXYZ";
-                                        String int_ab = "";
-                                        String tmp_iban = record_20.Substring(203, 23) + "IT00";
-                                        int i1;
-                                        for (i1 = 0; i1 < tmp_iban.Length; i1++)
+                                        // coordinata cancellata: pagamento L, senza IBAN
+                                        if (record_20.Substring(226, 1) != "L")
                                         {
-                                            int_ab = int_ab + decod.IndexOf(tmp_iban.Substring(i1, 1));
-                                        }
-                                        int int_k = 97;
-                                        String int_xx = "";
+                                            record_20 = record_20.ToString().Substring(0, 227) + "   ";
 
-                                        for (i1 = 0; i1 < int_ab.Length; i1++)
-                                        {
-                                            int_xx = int_xx + int_ab.Substring(i1, 1);
-                                            if (Convert.ToInt32(int_xx) >= int_k)
+                                            // CALCOLO CHECK BIT
+
+                                            String decod = "0123456789ABCDEFGHIJKLMNOPQRSTUVWXYZ";
+                                            String int_ab = "";
+                                            String tmp_iban = record_20.Substring(203, 23) + "IT00";
+                                            int i1;
+                                            for (i1 = 0; i1 < tmp_iban.Length; i1++)
                                             {
-                                                int_xx = (Convert.ToInt32(int_xx) % int_k).ToString();
+                                                int_ab = int_ab + decod.IndexOf(tmp_iban.Substring(i1, 1));
                                             }
+                                            int int_k = 97;
+                                            String int_xx = "";
+
+                                            for (i1 = 0; i1 < int_ab.Length; i1++)
+                                            {
+                                                int_xx = int_xx + int_ab.Substring(i1, 1);
+                                                if (Convert.ToInt32(int_xx) >= int_k)
+                                                {
+                                                    int_xx = (Convert.ToInt32(int_xx) % int_k).ToString();
+                                                }
+                                            }
+
+                                            //calcolo cin convenzionale
+
+                                            int int_z = (98 - Convert.ToInt32(int_xx));
+                                            String int_cin = int_z.ToString();
+                                            int_cin = "0" + int_cin;
+                                            String int_cin2 = int_cin.Substring(int_cin.Length - 2, 1) + int_cin.Substring(int_cin.Length - 1, 1);
+                                            record_20 = record_20.ToString().Substring(0, 230) + "IT";
+                                            record_20 = record_20.ToString().Substring(0, 232) + int_cin2;
                                         }
-
-                                        //calcolo cin convenzionale
-
-                                        int int_z = (98 - Convert.ToInt32(int_xx));
-                                        String int_cin = int_z.ToString();
-                                        int_cin = "0" + int_cin;
-                                        String int_cin2 = int_cin.Substring(int_cin.Length - 2, 1) + int_cin.Substring(int_cin.Length - 1, 1);
-                                        record_20 = record_20.ToString().Substring(0, 230) + "IT";
-                                        record_20 = record_20.ToString().Substring(0, 232) + int_cin2;
                                     }
                                     else
                                     {
