@@ -125,6 +125,28 @@ namespace sm_cig_pdf
             }
         }
 
+        // XmlTextWriter che conta gli elementi aperti, per chiudere quelli di un titolare interrotto da un errore
+        private class XmlScrittore : XmlTextWriter
+        {
+            public int aperti;
+
+            public XmlScrittore(string filename, Encoding encoding) : base(filename, encoding)
+            {
+            }
+
+            public override void WriteStartElement(string prefix, string localName, string ns)
+            {
+                aperti++;
+                base.WriteStartElement(prefix, localName, ns);
+            }
+
+            public override void WriteEndElement()
+            {
+                aperti--;
+                base.WriteEndElement();
+            }
+        }
+
         private void button1_Click(object sender, EventArgs e)
         {
             Globals.ciclo = "9";
@@ -135,6 +157,11 @@ namespace sm_cig_pdf
         {
             if (textBox3.Text != "0000" && textBox3.Text.Length == 4)
             {
+                if (!DateTime.TryParse(textBox2.Text, format, System.Globalization.DateTimeStyles.None, out myDateTime))
+                {
+                    MessageBox.Show("errore  data");
+                    return;
+                }
                 textBox1.Visible = true;
                 textBox2.Enabled = false;
                 textBox3.Enabled = false;
@@ -155,7 +182,7 @@ namespace sm_cig_pdf
                 else
                 {
                     int i = 0;
-                    XmlTextWriter file_rec;
+                    XmlScrittore file_rec;
 
                     String query_ciclo_20 = "SELECT * FROM [CIG_20$] where PROG_IND > 0"; 
                     String query_ciclo_40 = "SELECT * FROM [CIG_40$] where PROG_IND=" + i;
@@ -177,7 +204,15 @@ namespace sm_cig_pdf
 
                     conn_ciclo_20 = new System.Data.OleDb.OleDbConnection(strConn);
                     cmd_ciclo_20 = new System.Data.OleDb.OleDbCommand();
-                    conn_ciclo_20.Open();
+                    try
+                    {
+                        conn_ciclo_20.Open();
+                    }
+                    catch
+                    {
+                        MessageBox.Show("Il file selezionato non è valido");
+                        return;
+                    }
                     cmd_ciclo_20.Connection = conn_ciclo_20;
                     cmd_ciclo_20.CommandText = query_ciclo_20;
                     rdr_ciclo_20 = cmd_ciclo_20.ExecuteReader();
@@ -190,7 +225,7 @@ namespace sm_cig_pdf
                     String dds = textBox2.Text;
                     DateTime data_dec_detr = DateTime.Parse(dds, format);
  
-                    file_rec = new XmlTextWriter(Globals.dove_cig_sm + "\\CIG_AZI_" + matazi + "\\" + matazi + ".xml", Encoding.UTF8);
+                    file_rec = new XmlScrittore(Globals.dove_cig_sm + "\\CIG_AZI_" + matazi + "\\" + matazi + ".xml", Encoding.UTF8);
                     file_rec.Formatting = Formatting.Indented;
 
                     file_rec.WriteStartElement("dichiarazioni");
@@ -552,6 +587,11 @@ namespace sm_cig_pdf
                         catch
                         {
                             MessageBox.Show("errore PROG_IND ciclo anagrafico");
+                            // restano aperti solo dichiarazioni e dichiarazione
+                            while (file_rec.aperti > 2)
+                            {
+                                file_rec.WriteEndElement();
+                            }
                         }
                         //Fine loop
                     }
