@@ -130,23 +130,22 @@ namespace sm_cig_pdf
                     {
 
                         VariabiliGlobali.Globals.ciclo = "1";
-                        Form ino_pdf = new Form2();
+                        Form dati_presentatore = new Form2();
                         Form.ActiveForm.Activate();
 
-                        ino_pdf.ShowDialog();
-                        ino_pdf.Focus();
+                        dati_presentatore.ShowDialog();
+                        dati_presentatore.Focus();
                         if (VariabiliGlobali.Globals.ciclo == "9")
                         {
                             System.Environment.Exit(0);
                         }
 
                         VariabiliGlobali.Globals.ciclo = "1";
-                        String fil_dis = "0000000000";
-                        Form fine_pdf = new Form6(fil_dis);
+                        Form dati_azienda = new Form6("0000000000");
                         Form.ActiveForm.Activate();
 
-                        fine_pdf.ShowDialog();
-                        fine_pdf.Focus();
+                        dati_azienda.ShowDialog();
+                        dati_azienda.Focus();
                         if (VariabiliGlobali.Globals.ciclo == "9")
                         {
                             System.Environment.Exit(0);
@@ -201,7 +200,7 @@ namespace sm_cig_pdf
                             com_10 = data.ReadLine();
                             pro_10 = data.ReadLine();
                             cap_10 = data.ReadLine();
-                            fileNameBase = data.ReadLine();
+                            mat_10 = data.ReadLine();
                             mail_10 = data.ReadLine();
                             tel_10 = data.ReadLine();
                             data.Close();
@@ -284,7 +283,7 @@ namespace sm_cig_pdf
                         // scrivo rec.10 azienda
                         try
                         {
-                            String rec_10 = "10" + (fileNameBase + "                                ").Substring(0, 10);
+                            String rec_10 = "10" + (mat_10 + "                                ").Substring(0, 10);
                             rec_10 += (den_10 + "                                ").Substring(0, 32);
                             rec_10 += (ind_10 + "                                ").Substring(0, 32);
                             rec_10 += (nci_10 + "                                ").Substring(0, 5);
@@ -321,7 +320,7 @@ namespace sm_cig_pdf
                             System.Environment.Exit(0);
                         }
                         //  blank x record 40
-                        String blank_36 = (new String(' ', 68));
+                        String blank_40 = (new String(' ', 68));
                         //  blank x record 30
                         String blank_30 = (new String(' ', 142));
 
@@ -457,8 +456,8 @@ namespace sm_cig_pdf
                                                 }
                                                 else
                                                 {
-                                                    String conf_sport = Xlread1["COD QUAL"].ToString() + "   ";
-                                                    record20 = record20.ToString().Substring(0, 227) + conf_sport.Substring(conf_sport.Length - 3, 3);
+                                                    String cod_qual = Xlread1["COD QUAL"].ToString() + "   ";
+                                                    record20 = record20.ToString().Substring(0, 227) + cod_qual.Substring(cod_qual.Length - 3, 3);
                                                 }
                                             }
                                             catch
@@ -1036,7 +1035,7 @@ namespace sm_cig_pdf
                                                 records40[cont_cig_40] += "00"; 
                                             }
 
-                                            records40[cont_cig_40] += blank_36;
+                                            records40[cont_cig_40] += blank_40;
 
                                             if (decore_mens > 0 || records40[cont_cig_40].Substring(16, 1) == "4")
                                             {
@@ -1692,11 +1691,11 @@ namespace sm_cig_pdf
                             app_pathper.Substring(app_pathper.Length - 21, 2) + "_" +
                             app_pathper.Substring(app_pathper.Length - 25, 4) + ".TXT");
                                  }
-                        Form show_pdf = new Form7(app_pathper + "SR41_" +
+                        Form controllo = new Form7(app_pathper + "SR41_" +
                                 app_pathper.Substring(app_pathper.Length - 36, 10) + "_" +
                                 app_pathper.Substring(app_pathper.Length - 21, 2) + "_" +
                                 app_pathper.Substring(app_pathper.Length - 25, 4) + ".TXT");
-                               if ( VariabiliGlobali.Globals.ciclo != "9") { show_pdf.ShowDialog();}
+                               if ( VariabiliGlobali.Globals.ciclo != "9") { controllo.ShowDialog();}
                     }
                     else
                     {

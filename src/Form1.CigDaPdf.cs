@@ -69,7 +69,7 @@ namespace sm_cig_pdf
                 com_10 = d.ReadLine();
                 pro_10 = d.ReadLine();
                 cap_10 = d.ReadLine();
-                fileNameBase = d.ReadLine();
+                mat_10 = d.ReadLine();
                 mail_10 = d.ReadLine();
                 tel_10 = d.ReadLine();
                 
@@ -144,7 +144,7 @@ namespace sm_cig_pdf
             // Creazione record 10,1,2
 
 
-            String record_10 = "10" + (fileNameBase + "                                ").Substring(0, 10);
+            String record_10 = "10" + (mat_10 + "                                ").Substring(0, 10);
             record_10 += (den_10 + "                                ").Substring(0, 32);
             record_10 += (ind_10 + "                                ").Substring(0, 32);
             record_10 += (nci_10 + "                                ").Substring(0, 5);
@@ -202,7 +202,7 @@ namespace sm_cig_pdf
                 if (File.Exists(app_xls))
                 {
 
-                    app_s = VariabiliGlobali.Globals.pathper.Substring(0, 53) + "\\" + fileNameBase + ".xls";
+                    app_s = VariabiliGlobali.Globals.pathper.Substring(0, 53) + "\\" + mat_10 + ".xls";
                     if (File.Exists(app_s))
                     {
                         File.Delete(app_s);
@@ -245,11 +245,9 @@ namespace sm_cig_pdf
 
 
 
-            String concat = "   ";
 
             // dichiarazione iTextSharp x lettura del pdf : un file per lavoratore 
 
-            int ctr_rec_40;
             int qq;
 
             String codsind = "0000";
@@ -262,14 +260,14 @@ namespace sm_cig_pdf
             int tot_rec_40 = 0;  // contatore record 40
             int tot_rec_50 = 0;  // contatore record 50
 
-            decimal gg_azi = 0;  // acc ore settimanali
-            decimal gg_azi3 = 0;  // acc somma anf
-            decimal gg_azi4 = 0;  // acc somma lordo
-            decimal gg_azi5 = 0;  // acc somma irpef
-            decimal gg_azi7 = 0;  // acc somma TRA
+            decimal tot_ore = 0;  // acc ore settimanali
+            decimal tot_anf = 0;  // acc somma anf
+            decimal tot_lordo = 0;  // acc somma lordo
+            decimal tot_irpef = 0;  // acc somma irpef
+            decimal tot_tra = 0;  // acc somma TRA
 
 
-            String app_tipo_pgm;
+            String prog_mens;
 
             //  ciclo lettura file sr41
 
@@ -277,13 +275,12 @@ namespace sm_cig_pdf
             Array.Sort(archives); // in ordine di nome come su Windows (NTFS), non nell'ordine del file system
 
             
-            foreach (string archive in archives)
+            foreach (string nomepdf in archives)
             {
                 
 
-                String nomepdf = archive;
                 
-                amountText = "";
+                campo = "";
                 pdfReader = new PdfReader(nomepdf);
                 AcroFields af = pdfReader.AcroFields;
 
@@ -377,16 +374,16 @@ namespace sm_cig_pdf
 
                                 record_20 += af.GetField("codfisc");
 
-                                amountText = af.GetField("qualif");
+                                campo = af.GetField("qualif");
                                 record_20 += (af.GetField("qualif") + " ").Substring(0, 1);
 
                                 // definizione base : record orario o ore sett.le
 
                                 try
                                 {
-                                    if (amountText == "1" || amountText == "O" || amountText == "o" ||
-                                        amountText == "W" || amountText == "w" || amountText == "4" ||
-                                        amountText == "7")
+                                    if (campo == "1" || campo == "O" || campo == "o" ||
+                                        campo == "W" || campo == "w" || campo == "4" ||
+                                        campo == "7")
                                     {
 
                                          aperiodico = orao_azi;
@@ -405,9 +402,9 @@ namespace sm_cig_pdf
 
                                     int vk4 = (Convert.ToInt32(Convert.ToDecimal(af.GetField("B_ore_1"))));
 
-                                    amountText = af.GetField("B_ore_1");
+                                    campo = af.GetField("B_ore_1");
                                     gest_campo();
-                                    vk4 = (Convert.ToInt32(Convert.ToDecimal(amountText) * 100) / 100);
+                                    vk4 = (Convert.ToInt32(Convert.ToDecimal(campo) * 100) / 100);
                                     v12 = (("0000" + vk4.ToString().Trim()).Substring(vk4.ToString().Trim().Length, 4));
 
                                     if (v12 + af.GetField("B_giorni_1") + "00" != aperiodico)
@@ -421,7 +418,7 @@ namespace sm_cig_pdf
                                     // determinazione aperiodica : usa il primo 
                                     // valore << housekeeping aperiodica indennità 
 
-                                    amountText = ">" + af.GetField("lu") + "<";
+                                    campo = ">" + af.GetField("lu") + "<";
 
                                     // determ aper lun
 
@@ -431,9 +428,9 @@ namespace sm_cig_pdf
                                     }
                                     else
                                     {
-                                        amountText = af.GetField("B_lun");
+                                        campo = af.GetField("B_lun");
                                         gest_campo();
-                                        temp = amountText.Split('.');
+                                        temp = campo.Split('.');
                                         if (temp[0] != "") { v12 = temp[0].Substring(temp[0].Length - 1, 1) + "," + temp[1]; }
                                         else { v12 = "0," + temp[1]; }
 
@@ -452,9 +449,9 @@ namespace sm_cig_pdf
                                     }
                                     else
                                     {
-                                        amountText = af.GetField("B_mart");
+                                        campo = af.GetField("B_mart");
                                         gest_campo();
-                                        temp = amountText.Split('.');
+                                        temp = campo.Split('.');
                                         if (temp[0] != "") { v12 = temp[0].Substring(temp[0].Length - 1, 1) + "," + temp[1]; }
                                         else { v12 = "0," + temp[1]; }
 
@@ -471,9 +468,9 @@ namespace sm_cig_pdf
                                     }
                                     else
                                     {
-                                        amountText = af.GetField("B_merc");
+                                        campo = af.GetField("B_merc");
                                         gest_campo();
-                                        temp = amountText.Split('.');
+                                        temp = campo.Split('.');
                                         if (temp[0] != "") { v12 = temp[0].Substring(temp[0].Length - 1, 1) + "," + temp[1]; }
                                         else { v12 = "0," + temp[1]; }
 
@@ -488,9 +485,9 @@ namespace sm_cig_pdf
                                     }
                                     else
                                     {
-                                        amountText = af.GetField("B_giov");
+                                        campo = af.GetField("B_giov");
                                         gest_campo();
-                                        temp = amountText.Split('.');
+                                        temp = campo.Split('.');
                                         if (temp[0] != "") { v12 = temp[0].Substring(temp[0].Length - 1, 1) + "," + temp[1]; }
                                         else { v12 = "0," + temp[1]; }
                                     }
@@ -504,9 +501,9 @@ namespace sm_cig_pdf
                                     }
                                     else
                                     {
-                                        amountText = af.GetField("B_ven");
+                                        campo = af.GetField("B_ven");
                                         gest_campo();
-                                        temp = amountText.Split('.');
+                                        temp = campo.Split('.');
                                         if (temp[0] != "") { v12 = temp[0].Substring(temp[0].Length - 1, 1) + "," + temp[1]; }
                                         else { v12 = "0," + temp[1]; }
 
@@ -524,9 +521,9 @@ namespace sm_cig_pdf
                                     }
                                     else
                                     {
-                                        amountText = af.GetField("B_sab");
+                                        campo = af.GetField("B_sab");
                                         gest_campo();
-                                        temp = amountText.Split('.');
+                                        temp = campo.Split('.');
                                         if (temp[0] != "") { v12 = temp[0].Substring(temp[0].Length - 1, 1) + "," + temp[1]; }
                                         else { v12 = "0," + temp[1]; }
 
@@ -544,9 +541,9 @@ namespace sm_cig_pdf
                                     }
                                     else
                                     {
-                                        amountText = af.GetField("B_dom");
+                                        campo = af.GetField("B_dom");
                                         gest_campo();
-                                        temp = amountText.Split('.');
+                                        temp = campo.Split('.');
                                         if (temp[0] != "") { v12 = temp[0].Substring(temp[0].Length - 1, 1) + "," + temp[1]; }
                                         else { v12 = "0," + temp[1]; }
 
@@ -577,7 +574,7 @@ namespace sm_cig_pdf
                                     MessageBox.Show("Errore lettura orario di lavoro beneficiario!");
                                 }
 
-                                    record_20 += concat;
+                                    record_20 += "   ";
                                     try
                                     {
                                         record_20 += af.GetField("DATA DI ASSUNZIONE").Substring(6, 4)
@@ -641,7 +638,7 @@ namespace sm_cig_pdf
                                     }
 
                                     // fisso  non determinabile
-                                    amountText = "0";
+                                    campo = "0";
 
                                     record_20 += (af.GetField("st_civile") + " ").Substring(0, 1); // 223
 
@@ -666,36 +663,36 @@ namespace sm_cig_pdf
                                     }
 
                                     // parte fissa 
-                                    amountText = "0";
+                                    campo = "0";
 
                                     // tit studio 
                                     record_20 += (af.GetField("tit_studio") + " ").Substring(0, 1); // 224
 
                                     // gestione forma di pagamento 
 
-                                    amountText = "L";
+                                    campo = "L";
 
                                     if (tipo_pdf == "1")
                                     {
-                                        amountText = af.GetField("ck_mod/pag");
-                                        if (af.GetField("ck_mod/pag") == "1") { amountText = "L"; }
-                                        if (af.GetField("ck_mod/pag") == "3") { amountText = "C"; }
-                                        if (amountText == null) { amountText = "C"; }
+                                        campo = af.GetField("ck_mod/pag");
+                                        if (af.GetField("ck_mod/pag") == "1") { campo = "L"; }
+                                        if (af.GetField("ck_mod/pag") == "3") { campo = "C"; }
+                                        if (campo == null) { campo = "C"; }
 
                                     }
 
                                     if (tipo_pdf == "2")
                                     {
-                                        if (af.GetField("CC") == "1" && af.GetField("iban").Length > 0) { amountText = "C"; }
+                                        if (af.GetField("CC") == "1" && af.GetField("iban").Length > 0) { campo = "C"; }
                                     }
 
                                     if (tipo_pdf == "0")	// PDF.NET: al momento se c'è IBAN poniamo CC 
                                     {
-                                        if ((af.GetField("ass/CC") == "6" && af.GetField("cod_IBAN").Length > 0)) { amountText = "C"; }
+                                        if ((af.GetField("ass/CC") == "6" && af.GetField("cod_IBAN").Length > 0)) { campo = "C"; }
                                     }
 
 
-                                    if (amountText == "C" || amountText == "T")
+                                    if (campo == "C" || campo == "T")
                                     {
 
                                         // Record 20 bis pagamento presso beneficiario con coord cc od iban
@@ -723,14 +720,14 @@ namespace sm_cig_pdf
                                             }
                                             else
                                             {
-                                                if (tipo_pdf == "1") { record_20 += coord_ban + amountText + "   " + af.GetField("iban_1.1") + af.GetField("iban_1.2") + af.GetField("iban_1.3") + af.GetField("iban_1.4"); }
-                                                else { record_20 += coord_ban + amountText + "       "; }
+                                                if (tipo_pdf == "1") { record_20 += coord_ban + campo + "   " + af.GetField("iban_1.1") + af.GetField("iban_1.2") + af.GetField("iban_1.3") + af.GetField("iban_1.4"); }
+                                                else { record_20 += coord_ban + campo + "       "; }
                                             }
                                         }
                                         catch
                                         {
-                                            if (tipo_pdf == "1") { record_20 += coord_ban + amountText + "   " + af.GetField("iban_1.1") + af.GetField("iban_1.2") + af.GetField("iban_1.3") + af.GetField("iban_1.4"); }
-                                            else { record_20 += coord_ban + amountText + "       "; }
+                                            if (tipo_pdf == "1") { record_20 += coord_ban + campo + "   " + af.GetField("iban_1.1") + af.GetField("iban_1.2") + af.GetField("iban_1.3") + af.GetField("iban_1.4"); }
+                                            else { record_20 += coord_ban + campo + "       "; }
                                         }
 
                                         // coordinata cancellata: pagamento L, senza IBAN
@@ -772,7 +769,7 @@ namespace sm_cig_pdf
                                     }
                                     else
                                     {
-                                        record_20 += "                       " + amountText + "       ";
+                                        record_20 += "                       " + campo + "       ";
                                     }
 
                                     record_20 += "    ";
@@ -890,26 +887,26 @@ namespace sm_cig_pdf
                                             }
                                             // lordo 
 
-                                            amountText = af.GetField("F_lordo");
+                                            campo = af.GetField("F_lordo");
                                             gest_campo();
 
 
-                                            int vk4 = (Convert.ToInt32(Convert.ToDecimal(amountText) * 100) / 100);
+                                            int vk4 = (Convert.ToInt32(Convert.ToDecimal(campo) * 100) / 100);
                                             string v12 = (("00000000" + vk4.ToString().Trim()).Substring(vk4.ToString().Trim().Length, 8));
                                             record30 += v12;
-                                            gg_azi4 += Convert.ToDecimal(vk4) / 100;
-                                            amountText = af.GetField("F_irpef");
-                                            if (amountText.Length == 0) { amountText = "0"; }
+                                            tot_lordo += Convert.ToDecimal(vk4) / 100;
+                                            campo = af.GetField("F_irpef");
+                                            if (campo.Length == 0) { campo = "0"; }
 
 
                                             gest_campo();
 
-                                            vk4 = (Convert.ToInt32(Convert.ToDecimal(amountText) * 100) / 100);
+                                            vk4 = (Convert.ToInt32(Convert.ToDecimal(campo) * 100) / 100);
                                             v12 = (("00000000" + vk4.ToString().Trim()).Substring(vk4.ToString().Trim().Length, 8));
-                                            gg_azi5 += Convert.ToDecimal(vk4) / 100;
+                                            tot_irpef += Convert.ToDecimal(vk4) / 100;
                                             record30 += v12;
 
-                                            amountText = af.GetField("ev_tratt");
+                                            campo = af.GetField("ev_tratt");
                                             if (af.GetField("ev_tratt") != "" && (af.GetField("ev_tratt") != null))
                                             {
                                                 MessageBox.Show("Attenzione i dati trattenute varie non vengono riportati sul file");
@@ -950,10 +947,8 @@ namespace sm_cig_pdf
                                     {
 
 
-                                        app_tipo_pgm = qq.ToString().Trim();
-                                        ctr_rec_40 = app_tipo_pgm.Length;
-                                        app_tipo_pgm = ("00" + qq.ToString().Trim()).Substring(ctr_rec_40, 2);
-                                        records40[1] = "40" + app_progr + app_tipo_pgm + af.GetField("DA" + qq.ToString());
+                                        prog_mens = ("00" + qq.ToString().Trim()).Substring(qq.ToString().Trim().Length, 2);
+                                        records40[1] = "40" + app_progr + prog_mens + af.GetField("DA" + qq.ToString());
                                         if (af.GetField("DM_" + qq.ToString()).Length == 2)
                                         {
                                             records40[1] += af.GetField("DM_" + qq.ToString());
@@ -971,26 +966,26 @@ namespace sm_cig_pdf
 
                                         if (af.GetField("A" + qq.ToString()) != "")
                                         {
-                                            amountText = af.GetField("A" + qq.ToString());
+                                            campo = af.GetField("A" + qq.ToString());
                                             gest_campo();
-                                            int vk4 = (Convert.ToInt32(Convert.ToDecimal(amountText) * 100) / 100);
-                                            gg_azi += Convert.ToDecimal(vk4) / 100;
-                                            amountText = (("0000" + vk4.ToString().Trim()).Substring(vk4.ToString().Trim().Length, 4));
+                                            int vk4 = (Convert.ToInt32(Convert.ToDecimal(campo) * 100) / 100);
+                                            tot_ore += Convert.ToDecimal(vk4) / 100;
+                                            campo = (("0000" + vk4.ToString().Trim()).Substring(vk4.ToString().Trim().Length, 4));
                                         }
                                         else
                                         {
-                                            amountText = "0000";
+                                            campo = "0000";
                                         }
                                         if (af.GetField("C_s/n_" + qq.ToString()).ToUpper() == "N" ||
                                             af.GetField("C_s/n_" + qq.ToString()).ToUpper() == "0" ||
                                             af.GetField("C_s/n_" + qq.ToString()).ToUpper() == "")
 
                                         {
-                                            records40[1] += "0" + amountText;
+                                            records40[1] += "0" + campo;
                                         }
                                         else
                                         {
-                                            records40[1] += "1" + amountText;
+                                            records40[1] += "1" + campo;
                                         }
 
                                         // orari settimanali 7x6 Inf 1
@@ -998,53 +993,53 @@ namespace sm_cig_pdf
                                         if (af.GetField("B" + qq.ToString()) != "")
                                                 {
                             
-                                            amountText = af.GetField("B" + qq.ToString());
+                                            campo = af.GetField("B" + qq.ToString());
                                             gest_campo();
 
-                                            int vk4 = (Convert.ToInt32(Convert.ToDecimal(amountText) * 100) / 100);
-                                            gg_azi += Convert.ToDecimal(vk4) / 100;
-                                            amountText = (("0000" + vk4.ToString().Trim()).Substring(vk4.ToString().Trim().Length, 4));
+                                            int vk4 = (Convert.ToInt32(Convert.ToDecimal(campo) * 100) / 100);
+                                            tot_ore += Convert.ToDecimal(vk4) / 100;
+                                            campo = (("0000" + vk4.ToString().Trim()).Substring(vk4.ToString().Trim().Length, 4));
                                         }
                                         else
                                         {
-                                            amountText = "0000";
+                                            campo = "0000";
                                         }
                                         if (af.GetField("C_s/n_" + (qq + 6).ToString()).ToUpper() == "N" ||
                                             af.GetField("C_s/n_" + (qq + 6).ToString()).ToUpper() == "0" ||
                                             af.GetField("C_s/n_" + (qq + 6).ToString()).ToUpper() == "")
                                         {
-                                            records40[1] += "0" + amountText;
+                                            records40[1] += "0" + campo;
                                         }
                                         else
                                         {
-                                            records40[1] += "1" + amountText;
+                                            records40[1] += "1" + campo;
                                         }
 
                                         // orari settimanali 7x6 Inf 2
 
                                         if (af.GetField("C" + qq.ToString()) != "")
                                         {
-                                            amountText = af.GetField("C" + qq.ToString());
+                                            campo = af.GetField("C" + qq.ToString());
                                             gest_campo();
 
 
-                                            int vk4 = (Convert.ToInt32(Convert.ToDecimal(amountText) * 100) / 100);
-                                            gg_azi += Convert.ToDecimal(vk4) / 100;
-                                            amountText = (("0000" + vk4.ToString().Trim()).Substring(vk4.ToString().Trim().Length, 4));
+                                            int vk4 = (Convert.ToInt32(Convert.ToDecimal(campo) * 100) / 100);
+                                            tot_ore += Convert.ToDecimal(vk4) / 100;
+                                            campo = (("0000" + vk4.ToString().Trim()).Substring(vk4.ToString().Trim().Length, 4));
                                         }
                                         else
                                         {
-                                            amountText = "0000";
+                                            campo = "0000";
                                         }
                                         if (af.GetField("C_s/n_" + (qq + 12).ToString()).ToUpper() == "N" ||
                                             af.GetField("C_s/n_" + (qq + 12).ToString()).ToUpper() == "0" ||
                                             af.GetField("C_s/n_" + (qq + 12).ToString()).ToUpper() == "")
                                         {
-                                            records40[1] += "0" + amountText;
+                                            records40[1] += "0" + campo;
                                         }
                                         else
                                         {
-                                            records40[1] += "1" + amountText;
+                                            records40[1] += "1" + campo;
                                         }
 
 
@@ -1052,26 +1047,26 @@ namespace sm_cig_pdf
 
                                         if (af.GetField("D" + qq.ToString()) != "")
                                         {
-                                            amountText = af.GetField("D" + qq.ToString());
+                                            campo = af.GetField("D" + qq.ToString());
                                             gest_campo();
 
-                                            int vk4 = (Convert.ToInt32(Convert.ToDecimal(amountText) * 100) / 100);
-                                            gg_azi += Convert.ToDecimal(vk4) / 100;
-                                            amountText = (("0000" + vk4.ToString().Trim()).Substring(vk4.ToString().Trim().Length, 4));
+                                            int vk4 = (Convert.ToInt32(Convert.ToDecimal(campo) * 100) / 100);
+                                            tot_ore += Convert.ToDecimal(vk4) / 100;
+                                            campo = (("0000" + vk4.ToString().Trim()).Substring(vk4.ToString().Trim().Length, 4));
                                         }
                                         else
                                         {
-                                            amountText = "0000";
+                                            campo = "0000";
                                         }
                                         if (af.GetField("C_s/n_" + (qq + 18).ToString()).ToUpper() == "N" ||
                                             af.GetField("C_s/n_" + (qq + 18).ToString()).ToUpper() == "0" ||
                                             af.GetField("C_s/n_" + (qq + 18).ToString()) == "")
                                         {
-                                            records40[1] += "0" + amountText;
+                                            records40[1] += "0" + campo;
                                         }
                                         else
                                         {
-                                            records40[1] += "1" + amountText;
+                                            records40[1] += "1" + campo;
                                         }
 
 
@@ -1079,51 +1074,51 @@ namespace sm_cig_pdf
 
                                         if (af.GetField("E" + qq.ToString()) != "")
                                         {
-                                            amountText = af.GetField("E" + qq.ToString());
+                                            campo = af.GetField("E" + qq.ToString());
                                             gest_campo();
 
-                                            int vk4 = (Convert.ToInt32(Convert.ToDecimal(amountText) * 100) / 100);
-                                            gg_azi += Convert.ToDecimal(vk4) / 100;
-                                            amountText = (("0000" + vk4.ToString().Trim()).Substring(vk4.ToString().Trim().Length, 4));
+                                            int vk4 = (Convert.ToInt32(Convert.ToDecimal(campo) * 100) / 100);
+                                            tot_ore += Convert.ToDecimal(vk4) / 100;
+                                            campo = (("0000" + vk4.ToString().Trim()).Substring(vk4.ToString().Trim().Length, 4));
                                         }
                                         else
                                         {
-                                            amountText = "0000";
+                                            campo = "0000";
                                         }
                                         if (af.GetField("C_s/n_" + (qq + 24).ToString()).ToUpper() == "N" ||
                                             af.GetField("C_s/n_" + (qq + 24).ToString()).ToUpper() == "0" ||
                                             af.GetField("C_s/n_" + (qq + 24).ToString()) == "")
                                         {
-                                            records40[1] += "0" + amountText;
+                                            records40[1] += "0" + campo;
                                         }
                                         else
                                         {
-                                            records40[1] += "1" + amountText;
+                                            records40[1] += "1" + campo;
                                         }
 
                                         // orari settimanali 7x6 Inf 5
 
                                         if (af.GetField("F" + qq.ToString()) != "")
                                         {
-                                            amountText = af.GetField("F" + qq.ToString());
+                                            campo = af.GetField("F" + qq.ToString());
                                             gest_campo(); 
-                                            int vk4 = (Convert.ToInt32(Convert.ToDecimal(amountText) * 100) / 100);
-                                            gg_azi += Convert.ToDecimal(vk4) / 100;
-                                            amountText = (("0000" + vk4.ToString().Trim()).Substring(vk4.ToString().Trim().Length, 4));
+                                            int vk4 = (Convert.ToInt32(Convert.ToDecimal(campo) * 100) / 100);
+                                            tot_ore += Convert.ToDecimal(vk4) / 100;
+                                            campo = (("0000" + vk4.ToString().Trim()).Substring(vk4.ToString().Trim().Length, 4));
                                         }
                                         else
                                         {
-                                            amountText = "0000";
+                                            campo = "0000";
                                         }
                                         if (af.GetField("C_s/n_" + (qq + 30).ToString()).ToUpper() == "N" ||
                                             af.GetField("C_s/n_" + (qq + 30).ToString()).ToUpper() == "0" ||
                                             af.GetField("C_s/n_" + (qq + 30).ToString()) == "")
                                         {
-                                            records40[1] += "0" + amountText;
+                                            records40[1] += "0" + campo;
                                         }
                                         else
                                         {
-                                            records40[1] += "1" + amountText;
+                                            records40[1] += "1" + campo;
                                         }
 
 
@@ -1131,38 +1126,38 @@ namespace sm_cig_pdf
                                         // retribuzione oraria
                                         if (af.GetField("DCAL" + qq.ToString()) != "")
                                         {
-                                            amountText = af.GetField("DCAL" + qq.ToString());
+                                            campo = af.GetField("DCAL" + qq.ToString());
                                             gest_campo();
 
-                                            int vk4 = (Convert.ToInt32(Convert.ToDecimal(amountText) * 100) / 100);
-                                            amountText = (("00000" + vk4.ToString().Trim()).Substring(vk4.ToString().Trim().Length, 5));
+                                            int vk4 = (Convert.ToInt32(Convert.ToDecimal(campo) * 100) / 100);
+                                            campo = (("00000" + vk4.ToString().Trim()).Substring(vk4.ToString().Trim().Length, 5));
                                         }
                                         else
                                         {
-                                            amountText = "00000";
+                                            campo = "00000";
                                         }
-                                        records40[1] += amountText;
+                                        records40[1] += campo;
 
                                         if (af.GetField("DAZ" + qq.ToString()) != "")
                                         {
-                                            amountText = (af.GetField("DAZ" + qq.ToString())); gest_campo();
+                                            campo = (af.GetField("DAZ" + qq.ToString())); gest_campo();
 
-                                            int vk4 = (Convert.ToInt32(Convert.ToDecimal(amountText) * 100) / 100);
-                                            amountText = (("0000" + vk4.ToString().Trim()).Substring(vk4.ToString().Trim().Length, 4));
+                                            int vk4 = (Convert.ToInt32(Convert.ToDecimal(campo) * 100) / 100);
+                                            campo = (("0000" + vk4.ToString().Trim()).Substring(vk4.ToString().Trim().Length, 4));
                                         }
                                         else
                                         {
-                                            amountText = "0000";
+                                            campo = "0000";
                                         }
-                                        records40[1] += amountText;
+                                        records40[1] += campo;
 
 
                                         // Compart + compart 2
 
-                                        amountText = af.GetField("COMP" + qq.ToString());
-                                        if (amountText.Length > 0 && amountText.ToString() != "-")
+                                        campo = af.GetField("COMP" + qq.ToString());
+                                        if (campo.Length > 0 && campo.ToString() != "-")
                                         {
-                                            string app_com = Convert.ToInt16(amountText).ToString();
+                                            string app_com = Convert.ToInt16(campo).ToString();
                                             string app_com2 = (("00" + app_com.Trim()).Substring(app_com.Trim().Length, 2));
                                             records40[1] += app_com2 + "00";
                                         }
@@ -1176,18 +1171,18 @@ namespace sm_cig_pdf
 
                                         if (af.GetField("ANF" + qq.ToString()) != "")
                                         {
-                                            amountText = (af.GetField("ANF" + qq.ToString()));
+                                            campo = (af.GetField("ANF" + qq.ToString()));
                                             gest_campo();
 
-                                            int vk4 = (Convert.ToInt32(Convert.ToDecimal(amountText) * 100) / 100);
-                                            amountText = (("0000000" + vk4.ToString().Trim()).Substring(vk4.ToString().Trim().Length, 7));
-                                            gg_azi3 += Convert.ToDecimal(vk4) / 100;
+                                            int vk4 = (Convert.ToInt32(Convert.ToDecimal(campo) * 100) / 100);
+                                            campo = (("0000000" + vk4.ToString().Trim()).Substring(vk4.ToString().Trim().Length, 7));
+                                            tot_anf += Convert.ToDecimal(vk4) / 100;
                                         }
                                         else
                                         {
-                                            amountText = "0000000";
+                                            campo = "0000000";
                                         }
-                                        records40[1] += amountText;
+                                        records40[1] += campo;
 
                                         // fisso 0000000000000000
                                         records40[1] += "0000000000000000";
@@ -1196,19 +1191,19 @@ namespace sm_cig_pdf
 
                                         if (af.GetField("TRA" + qq.ToString()) != "")
                                         {
-                                            amountText = af.GetField("TRA" + qq.ToString());
+                                            campo = af.GetField("TRA" + qq.ToString());
                                             gest_campo();
 
 
-                                            int vk4 = (Convert.ToInt32(Convert.ToDecimal(amountText) * 100) / 100);
-                                            amountText = (("0000000" + vk4.ToString().Trim()).Substring(vk4.ToString().Trim().Length, 7));
-                                            gg_azi7 += Convert.ToDecimal(vk4) / 100;
+                                            int vk4 = (Convert.ToInt32(Convert.ToDecimal(campo) * 100) / 100);
+                                            campo = (("0000000" + vk4.ToString().Trim()).Substring(vk4.ToString().Trim().Length, 7));
+                                            tot_tra += Convert.ToDecimal(vk4) / 100;
                                         }
                                         else
                                         {
-                                            amountText = "0000000";
+                                            campo = "0000000";
                                         }
-                                        records40[1] += amountText;
+                                        records40[1] += campo;
 
 
                                         // fisso 000000
@@ -1223,19 +1218,19 @@ namespace sm_cig_pdf
 
                                         if (af.GetField("DETR" + qq.ToString()) != "")
                                         {
-                                            amountText = af.GetField("DETR" + qq.ToString());
+                                            campo = af.GetField("DETR" + qq.ToString());
                                             gest_campo();
 
 
-                                            int vk4 = (Convert.ToInt32(Convert.ToDecimal(amountText) * 100) / 100);
-                                            amountText = (("00000000" + vk4.ToString().Trim()).Substring(vk4.ToString().Trim().Length, 8));
+                                            int vk4 = (Convert.ToInt32(Convert.ToDecimal(campo) * 100) / 100);
+                                            campo = (("00000000" + vk4.ToString().Trim()).Substring(vk4.ToString().Trim().Length, 8));
                                         }
                                         else
                                         {
-                                            amountText = "00000000";
+                                            campo = "00000000";
                                         }
 
-                                        records40[1] += amountText;
+                                        records40[1] += campo;
 
 
 
@@ -1465,9 +1460,9 @@ namespace sm_cig_pdf
                                     if (af.GetField("PER1") == "") { app_me = "000000"; }
                                     else
                                     {
-                                        amountText = af.GetField("PER1");
+                                        campo = af.GetField("PER1");
                                         gest_campo();
-                                        int vk4 = (Convert.ToInt32(Convert.ToDecimal(amountText) * 100) / 100);
+                                        int vk4 = (Convert.ToInt32(Convert.ToDecimal(campo) * 100) / 100);
                                         app_me = (("000000" + vk4.ToString().Trim()).Substring(vk4.ToString().Trim().Length, 6));
                                     }
                                     if (record50.Substring(8, 22).ToString() != "0000000000000000000000") { record50 += app_me + "A"; }
@@ -1475,29 +1470,29 @@ namespace sm_cig_pdf
                                     if (af.GetField("CIG1") == "") { app_me = "0000"; }
                                     else
                                     {
-                                        amountText = af.GetField("CIG1") ;
+                                        campo = af.GetField("CIG1") ;
                                         gest_campo();
-                                        int vk4 = (Convert.ToInt32(Convert.ToDecimal(amountText) * 100) / 100);
+                                        int vk4 = (Convert.ToInt32(Convert.ToDecimal(campo) * 100) / 100);
                                         app_me = (("0000" + vk4.ToString().Trim()).Substring(vk4.ToString().Trim().Length, 4));
                                     }
                                     record50 += app_me;
                                     if (af.GetField("OR1") == "") { app_me = "0000"; }
                                     else
                                     {
-                                        amountText = af.GetField("OR1");
+                                        campo = af.GetField("OR1");
                                         gest_campo();
-                                        int vk4 = (Convert.ToInt32(Convert.ToDecimal(amountText) * 100) / 100);
+                                        int vk4 = (Convert.ToInt32(Convert.ToDecimal(campo) * 100) / 100);
                                         app_me = (("0000" + vk4.ToString().Trim()).Substring(vk4.ToString().Trim().Length, 4));
                                     }
                                     record50 += app_me + "00000000";
                                     if (af.GetField("TRA7") == "") { app_me = "00000000"; }
                                     else
                                     {
-                                        amountText = af.GetField("TRA7");
+                                        campo = af.GetField("TRA7");
                                         gest_campo();
-                                        int vk4 = (Convert.ToInt32(Convert.ToDecimal(amountText) * 100) / 100);
+                                        int vk4 = (Convert.ToInt32(Convert.ToDecimal(campo) * 100) / 100);
                                         app_me = (("00000000" + vk4.ToString().Trim()).Substring(vk4.ToString().Trim().Length, 8));
-                                        gg_azi7 += Convert.ToDecimal(vk4) / 100;
+                                        tot_tra += Convert.ToDecimal(vk4) / 100;
                                     }
                                     record50 += app_me + codsind;
 
@@ -1520,9 +1515,9 @@ namespace sm_cig_pdf
                                     if (af.GetField("PER2") == "") { app_me = "000000"; }
                                     else
                                     {
-                                        amountText = af.GetField("PER2");
+                                        campo = af.GetField("PER2");
                                         gest_campo();
-                                        int vk4 = (Convert.ToInt32(Convert.ToDecimal(amountText) * 100) / 100);
+                                        int vk4 = (Convert.ToInt32(Convert.ToDecimal(campo) * 100) / 100);
                                         app_me = (("000000" + vk4.ToString().Trim()).Substring(vk4.ToString().Trim().Length, 6));
                                     }
                                     if (record50.Substring(65, 22) != "0000000000000000000000") { record50 += app_me + "A"; }
@@ -1530,32 +1525,32 @@ namespace sm_cig_pdf
                                     if (af.GetField("CIG2") == "") { app_me = "0000"; }
                                     else
                                     {
-                                        amountText = af.GetField("CIG2");
+                                        campo = af.GetField("CIG2");
                                         gest_campo();
 
-                                        int vk4 = (Convert.ToInt32(Convert.ToDecimal(amountText) * 100) / 100);
+                                        int vk4 = (Convert.ToInt32(Convert.ToDecimal(campo) * 100) / 100);
                                         app_me = (("0000" + vk4.ToString().Trim()).Substring(vk4.ToString().Trim().Length, 4));
                                     }
                                     record50 += app_me;
                                     if (af.GetField("ORA2") == "") { app_me = "0000"; }
                                     else
                                     {
-                                        amountText = af.GetField("ORA2");
+                                        campo = af.GetField("ORA2");
                                         gest_campo();
 
-                                        int vk4 = (Convert.ToInt32(Convert.ToDecimal(amountText) * 100) / 100);
+                                        int vk4 = (Convert.ToInt32(Convert.ToDecimal(campo) * 100) / 100);
                                         app_me = (("0000" + vk4.ToString().Trim()).Substring(vk4.ToString().Trim().Length, 4));
                                     }
                                     record50 += app_me + "00000000";
                                     if (af.GetField("TRA8") == "") { app_me = "00000000"; }
                                     else
                                     {
-                                        amountText = af.GetField("TRA8");
+                                        campo = af.GetField("TRA8");
                                         gest_campo();
 
-                                        int vk4 = (Convert.ToInt32(Convert.ToDecimal(amountText) * 100) / 100);
+                                        int vk4 = (Convert.ToInt32(Convert.ToDecimal(campo) * 100) / 100);
                                         app_me = (("00000000" + vk4.ToString().Trim()).Substring(vk4.ToString().Trim().Length, 8));
-                                        gg_azi7 += Convert.ToDecimal(vk4) / 100;
+                                        tot_tra += Convert.ToDecimal(vk4) / 100;
                                     }
                                     record50 += app_me + codsind;
                                     if (af.GetField("E_ANNO_3").ToString().Trim().Length == 4) { app_ma = af.GetField("E_ANNO_3"); }
@@ -1576,9 +1571,9 @@ namespace sm_cig_pdf
                                     if (af.GetField("PER3") == "") { app_me = "000000"; }
                                     else
                                     {
-                                        amountText = af.GetField("PER3");
+                                        campo = af.GetField("PER3");
                                         gest_campo();
-                                        int vk4 = (Convert.ToInt32(Convert.ToDecimal(amountText) * 100) / 100);
+                                        int vk4 = (Convert.ToInt32(Convert.ToDecimal(campo) * 100) / 100);
                                         app_me = (("000000" + vk4.ToString().Trim()).Substring(vk4.ToString().Trim().Length, 6));
                                     }
                                     if (record50.Substring(122, 22) != "0000000000000000000000") { record50 += app_me + "A"; }
@@ -1586,32 +1581,32 @@ namespace sm_cig_pdf
                                     if (af.GetField("CIG3") == "") { app_me = "0000"; }
                                     else
                                     {
-                                        amountText = af.GetField("CIG3");
+                                        campo = af.GetField("CIG3");
                                         gest_campo();
 
-                                        int vk4 = (Convert.ToInt32(Convert.ToDecimal(amountText) * 100) / 100);
+                                        int vk4 = (Convert.ToInt32(Convert.ToDecimal(campo) * 100) / 100);
                                         app_me = (("0000" + vk4.ToString().Trim()).Substring(vk4.ToString().Trim().Length, 4));
                                     }
                                     record50 += app_me;
                                     if (af.GetField("ORA3") == "") { app_me = "0000"; }
                                     else
                                     {
-                                        amountText = af.GetField("ORA3");
+                                        campo = af.GetField("ORA3");
                                         gest_campo();
 
-                                        int vk4 = (Convert.ToInt32(Convert.ToDecimal(amountText) * 100) / 100);
+                                        int vk4 = (Convert.ToInt32(Convert.ToDecimal(campo) * 100) / 100);
                                         app_me = (("0000" + vk4.ToString().Trim()).Substring(vk4.ToString().Trim().Length, 4));
                                     }
                                     record50 += app_me + "00000000";
                                     if (af.GetField("TRA9") == "") { app_me = "00000000"; }
                                     else
                                     {
-                                        amountText = af.GetField("TRA9");
+                                        campo = af.GetField("TRA9");
                                         gest_campo();
 
-                                        int vk4 = (Convert.ToInt32(Convert.ToDecimal(amountText) * 100) / 100);
+                                        int vk4 = (Convert.ToInt32(Convert.ToDecimal(campo) * 100) / 100);
                                         app_me = (("00000000" + vk4.ToString().Trim()).Substring(vk4.ToString().Trim().Length, 8));
-                                        gg_azi7 += Convert.ToDecimal(vk4) / 100;
+                                        tot_tra += Convert.ToDecimal(vk4) / 100;
                                     }
                                     record50 += app_me + codsind;
                                     if (af.GetField("E_ANNO_4").ToString().Trim().Length == 4) { app_ma = af.GetField("E_ANNO_4"); }
@@ -1629,14 +1624,14 @@ namespace sm_cig_pdf
                                     ap1_ma = string.Compare(app_ma, "20150630", true);
                                     if (ap1_ma == 1) { err_3446 = "ma4"; }
 
-                                    amountText = af.GetField("PER4");
+                                    campo = af.GetField("PER4");
                                     if (af.GetField("PER4") == "") { app_me = "000000"; }
                                     else
                                     {
-                                        amountText = af.GetField("PER4") ;
+                                        campo = af.GetField("PER4") ;
                                         gest_campo();
 
-                                        int vk4 = (Convert.ToInt32(Convert.ToDecimal(amountText) * 100) / 100);
+                                        int vk4 = (Convert.ToInt32(Convert.ToDecimal(campo) * 100) / 100);
 
                                         app_me = (("000000" + vk4.ToString().Trim()).Substring(vk4.ToString().Trim().Length, 6));
 
@@ -1646,32 +1641,32 @@ namespace sm_cig_pdf
                                     if (af.GetField("CIG4") == "") { app_me = "0000"; }
                                     else
                                     {
-                                        amountText = af.GetField("CIG4");
+                                        campo = af.GetField("CIG4");
                                         gest_campo();
 
-                                        int vk4 = (Convert.ToInt32(Convert.ToDecimal(amountText) * 100) / 100);
+                                        int vk4 = (Convert.ToInt32(Convert.ToDecimal(campo) * 100) / 100);
                                         app_me = (("0000" + vk4.ToString().Trim()).Substring(vk4.ToString().Trim().Length, 4));
                                     }
                                     record50 += app_me;
                                     if (af.GetField("ORA4") == "") { app_me = "0000"; }
                                     else
                                     {
-                                        amountText = af.GetField("ORA4");
+                                        campo = af.GetField("ORA4");
                                         gest_campo();
 
-                                        int vk4 = (Convert.ToInt32(Convert.ToDecimal(amountText) * 100) / 100);
+                                        int vk4 = (Convert.ToInt32(Convert.ToDecimal(campo) * 100) / 100);
                                         app_me = (("0000" + vk4.ToString().Trim()).Substring(vk4.ToString().Trim().Length, 4));
                                     }
                                     record50 += app_me + "00000000";
                                     if (af.GetField("TRA10") == "") { app_me = "00000000"; }
                                     else
                                     {
-                                        amountText = af.GetField("TRA10");
+                                        campo = af.GetField("TRA10");
                                         gest_campo();
 
-                                        int vk4 = (Convert.ToInt32(Convert.ToDecimal(amountText) * 100) / 100);
+                                        int vk4 = (Convert.ToInt32(Convert.ToDecimal(campo) * 100) / 100);
                                         app_me = (("00000000" + vk4.ToString().Trim()).Substring(vk4.ToString().Trim().Length, 8));
-                                        gg_azi7 += Convert.ToDecimal(vk4) / 100;
+                                        tot_tra += Convert.ToDecimal(vk4) / 100;
                                     }
                                     record50 += app_me + codsind + "  ";
 
@@ -1798,51 +1793,51 @@ namespace sm_cig_pdf
             try
             {
                 num_lav--;
-                String record99 = "80" + ("000000"+num_lav.ToString()).Substring(num_lav.ToString().Trim().Length,6);
+                String record_80 = "80" + ("000000"+num_lav.ToString()).Substring(num_lav.ToString().Trim().Length,6);
 
                 //   somma 40 ore
 
 
-                record99 += ("00000000" + Convert.ToInt32(gg_azi * 100).ToString()).Substring(Convert.ToInt32(gg_azi * 100).ToString().Trim().Length, 8);
+                record_80 += ("00000000" + Convert.ToInt32(tot_ore * 100).ToString()).Substring(Convert.ToInt32(tot_ore * 100).ToString().Trim().Length, 8);
 
                 //   somma 40 anf
 
-                record99 += ("0000000000" + Convert.ToInt32(gg_azi3 * 100).ToString()).Substring(Convert.ToInt32(gg_azi3 * 100).ToString().Trim().Length, 10);
+                record_80 += ("0000000000" + Convert.ToInt32(tot_anf * 100).ToString()).Substring(Convert.ToInt32(tot_anf * 100).ToString().Trim().Length, 10);
 
                 // fisso vuoto
-                record99 += "0000000000";
+                record_80 += "0000000000";
 
                 // somma 30 lordo
 
 
-                record99 += ("0000000000" + Convert.ToInt32(gg_azi4 * 100).ToString()).Substring(Convert.ToInt32(gg_azi4 * 100).ToString().Trim().Length, 10);
+                record_80 += ("0000000000" + Convert.ToInt32(tot_lordo * 100).ToString()).Substring(Convert.ToInt32(tot_lordo * 100).ToString().Trim().Length, 10);
 
                 // somma 30 irpef
 
 
-                record99 += ("0000000000" + Convert.ToInt32(gg_azi5 * 100).ToString()).Substring(Convert.ToInt32(gg_azi5 * 100).ToString().Trim().Length, 10);
+                record_80 += ("0000000000" + Convert.ToInt32(tot_irpef * 100).ToString()).Substring(Convert.ToInt32(tot_irpef * 100).ToString().Trim().Length, 10);
 
                  
                 // somma TRA 40 e 50
 
-                record99 += ("0000000000" + Convert.ToInt32(gg_azi7 * 100).ToString()).Substring(Convert.ToInt32(gg_azi7 * 100).ToString().Trim().Length, 10);
+                record_80 += ("0000000000" + Convert.ToInt32(tot_tra * 100).ToString()).Substring(Convert.ToInt32(tot_tra * 100).ToString().Trim().Length, 10);
 
                 // fisso zeri
 
-                record99 += "0000000000000000000000000000000000000000000000000000000000";
+                record_80 += "0000000000000000000000000000000000000000000000000000000000";
 
 
-                record99 += "                                                                                                                  ";
-                c.WriteLine(record99);
+                record_80 += "                                                                                                                  ";
+                c.WriteLine(record_80);
 
                 // 90 scrittura record riepilogativo flusso
 
-                String app_progr = "90" + sap_pe + "0000001" + ("0000000" + num_lav.ToString()).Substring(num_lav.ToString().Trim().Length, 7);
-                app_progr += ("0000000" + tot_rec_30.ToString()).Substring(tot_rec_30.ToString().Trim().Length, 7);
-                app_progr += ("0000000" + tot_rec_40.ToString()).Substring(tot_rec_40.ToString().Trim().Length, 7);
-                app_progr += ("0000000" + tot_rec_50.ToString()).Substring(tot_rec_50.ToString().Trim().Length, 7);
-                app_progr += "000000000000000000001                                                                                                                                                                                ";
-                c.WriteLine(app_progr);
+                String record_90 = "90" + sap_pe + "0000001" + ("0000000" + num_lav.ToString()).Substring(num_lav.ToString().Trim().Length, 7);
+                record_90 += ("0000000" + tot_rec_30.ToString()).Substring(tot_rec_30.ToString().Trim().Length, 7);
+                record_90 += ("0000000" + tot_rec_40.ToString()).Substring(tot_rec_40.ToString().Trim().Length, 7);
+                record_90 += ("0000000" + tot_rec_50.ToString()).Substring(tot_rec_50.ToString().Trim().Length, 7);
+                record_90 += "000000000000000000001                                                                                                                                                                                ";
+                c.WriteLine(record_90);
                 c.Close();
 
                 if (conn_xls == "V")
@@ -1869,14 +1864,14 @@ namespace sm_cig_pdf
         // importo del modulo SR41 ("8,00", "1.234,56", "40") in cifre, punto e due decimali ("8.00", "1234.56", "40.00")
         private void gest_campo()
         {
-            string[] parti = amountText.Trim().Replace(".", "").Split(',');
+            string[] parti = campo.Trim().Replace(".", "").Split(',');
             if (parti.Length == 1)
             {
-                amountText = parti[0] + ".00";
+                campo = parti[0] + ".00";
             }
             else
             {
-                amountText = parti[0] + "." + (parti[1] + "00").Substring(0, 2);
+                campo = parti[0] + "." + (parti[1] + "00").Substring(0, 2);
             }
         }
 	}

@@ -1,5 +1,4 @@
 using System;
-using System.Collections;
 using System.Windows.Forms;
 using System.ComponentModel;
 using System.IO;
@@ -95,8 +94,7 @@ namespace sm_cig_pdf
 					else
 					{
 						VariabiliGlobali.Globals.ciclo ="1";
-						string v1 = "0000000000";
-						Form d = new Form6(v1);
+						Form d = new Form6("0000000000");
 						ActiveForm.Activate();
 						d.ShowDialog();
 						d.Focus();
@@ -104,7 +102,7 @@ namespace sm_cig_pdf
 						{
 							Environment.Exit(0);	
 						}
-						ICollection key = (ICollection)pdfReader.AcroFields.Fields.Keys;
+						var key = pdfReader.AcroFields.Fields.Keys;
 						string[] keys = new string[273];
 						key.CopyTo(keys,0);
 							
@@ -115,39 +113,39 @@ namespace sm_cig_pdf
 						continue;
 						}
 							
-						string p = af.GetField("MATRICOLA AZ").ToString();
-						if ( p != VariabiliGlobali.Globals.matazi)
+						string _Matricola = af.GetField("MATRICOLA AZ").ToString();
+						if ( _Matricola != VariabiliGlobali.Globals.matazi)
 						{
 							MessageBox.Show("Matricola supporto diversa azienda selezionata !");
 							continue;
 						}
 						string v2 = af.GetField("dataversione").ToString();
 						string v3 = af.GetField("nomefile").ToString();
-						if ( p.Trim().Length < 10 )
+						if ( _Matricola.Trim().Length < 10 )
 						{ 
 							MessageBox.Show("Mat.azi vuota o incompleta!");
 							continue;
 						}
-						if (!IsNumeric(p))
+						if (!IsNumeric(_Matricola))
 						{
 							MessageBox.Show("Mat.azi non numerica!");
 							continue;
 						}
 
 						char[] _Matclau = new char[10];
-						p.CopyTo(0,_Matclau,0,10);
+						_Matricola.CopyTo(0,_Matclau,0,10);
 						int _Somma1,_Somma2;
 						_Somma1 = Convert.ToInt32(_Matclau[0].ToString()) + Convert.ToInt32(_Matclau[2].ToString()) + Convert.ToInt16(_Matclau[4].ToString()) + Convert.ToInt16(_Matclau[6].ToString());
-						string _a = _Somma1.ToString().Substring(_Somma1.ToString().Length - 1,1);
+						string _Controdispari = _Somma1.ToString().Substring(_Somma1.ToString().Length - 1,1);
 						_Somma2 = Convert.ToInt32(_Matclau[1].ToString()) + Convert.ToInt32(_Matclau[3].ToString()) + Convert.ToInt16(_Matclau[5].ToString()) + Convert.ToInt16(_Matclau[7].ToString());      
-						string _b = _Somma2.ToString().Substring(_Somma2.ToString().Length - 1,1);	
+						string _Contropari = _Somma2.ToString().Substring(_Somma2.ToString().Length - 1,1);	
 									
-						if ( _a !=_Matclau[8].ToString() )
+						if ( _Controdispari !=_Matclau[8].ToString() )
 						{
 							MessageBox.Show("Controcodice dispari errato");
 							continue;
 						}
-						if ( _b != _Matclau[9].ToString() )
+						if ( _Contropari != _Matclau[9].ToString() )
 						{
 							MessageBox.Show("Controcodice pari errato");
 							continue;

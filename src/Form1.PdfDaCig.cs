@@ -15,7 +15,6 @@ namespace sm_cig_pdf
             this.textBox1.Refresh();
             pdfReader = new PdfReader(VariabiliGlobali.Globals.path_pgm + "\\SM_CIG.srn");
             bool cont_read = false;
-            int conto_p = pdfReader.AcroFields.Fields.Count;
             newFile = pdf_folder + "/" + record20.Substring(4, 4) + "_" + record20.Substring(146, 16) + ".pdf";
             pdfStamper = new PdfStamper(pdfReader, new FileStream(newFile, FileMode.Create));
             acroFields = pdfStamper.AcroFields;
@@ -93,10 +92,10 @@ namespace sm_cig_pdf
                             + records40[1].ToString().Substring(121, 2) + "/"
                             + records40[1].ToString().Substring(117, 4));
                 }
-                workplaceCode = records40[1].ToString().Substring(168, 2);
-                if (workplaceCode == "  ")
+                cod_orario = records40[1].ToString().Substring(168, 2);
+                if (cod_orario == "  ")
                 {
-                    workplaceCode = "00";
+                    cod_orario = "00";
                 }
                 if (records40[1].ToString().Substring(168, 2) == "  ") 
                 {
@@ -116,7 +115,7 @@ namespace sm_cig_pdf
                     acroFields.SetField("B_ore_2", "");
                 }
                 cont_read = false;
-                if (workplaceCode != "00")
+                if (cod_orario != "00")
                 {
                     for (orarioRow = 1; orarioRow <= num_or; orarioRow++)
                     {
@@ -148,9 +147,6 @@ namespace sm_cig_pdf
                     }
 
                 }
-                string d_sind, d_sind1;
-                d_sind = records40[1].ToString().Substring(111, 4);
-                d_sind1 = record20.ToString().Substring(182, 4);
                 if (records40[1].ToString().Substring(111, 4) != "0000" || record20.ToString().Substring(182, 4) != "0000")
                 {
                     acroFields.SetFieldProperty("cod_sind", "flags", 4, null);
@@ -191,9 +187,6 @@ namespace sm_cig_pdf
                 acroFields.SetField("CC", "1");
             if (record20.Substring(226, 1).ToUpper() == "T")
                 acroFields.SetField("CC", "1");
-            String cin;
-
-            cin = record20.Substring(203, 23);
             if (record20.Substring(226, 1).ToUpper() == "C" || record20.Substring(226, 1).ToUpper() == "T")
             {
                 if (record20.Substring(203, 2) == "00" || record20.Substring(204, 5) == "00000" || record20.Substring(209, 5) == "00000" || record20.Substring(214, 12) == "000000000000")
@@ -206,7 +199,6 @@ namespace sm_cig_pdf
 
             if (record20.Substring(226, 1).ToUpper() == "C" || record20.Substring(226, 1).ToUpper() == "T")
             {
-                string cin_iban = record20.Substring(230, 2);
                 if (record20.Substring(230, 2) != "00" && record20.Substring(230, 2) != "  " && record20.Substring(232, 2) != "  ")
                 {
                     iban = record20.Substring(230, 2) + record20.Substring(232, 2) + record20.Substring(203, 1) + record20.Substring(204, 5) + record20.Substring(209, 5) + record20.Substring(214, 12);
@@ -214,14 +206,14 @@ namespace sm_cig_pdf
                 }
                 else
                 {
-                    cin_iban = "0123456789ABCDEFGHIJKLMNOPQRSTUVWXYZ";
+                    string caratteri = "0123456789ABCDEFGHIJKLMNOPQRSTUVWXYZ";
                     int c_code;
                     String a_code, sum_code;
                     a_code = string.Empty;
                     String mod_97 = record20.Substring(203, 23) + "IT00";
                     for (c_code = 0; c_code < mod_97.Length; c_code++)
                     {
-                        a_code = a_code + cin_iban.IndexOf(mod_97.Substring(c_code, 1));
+                        a_code = a_code + caratteri.IndexOf(mod_97.Substring(c_code, 1));
                     }
                     int con97;
                     int cont_97 = 97;
@@ -243,15 +235,15 @@ namespace sm_cig_pdf
                 if (acroFields.GetField("CC") == "1")
                     acroFields.SetField("iban", iban);
             }
-            String pp;
-            pp = VariabiliGlobali.Globals.dove_cig_sm + "\\cig_azi_" + record10.Substring(2, 10) + "\\LOGO_AZI.JPG";
-            if (File.Exists(pp))
+            String logo_azi;
+            logo_azi = VariabiliGlobali.Globals.dove_cig_sm + "\\cig_azi_" + record10.Substring(2, 10) + "\\LOGO_AZI.JPG";
+            if (File.Exists(logo_azi))
             {
-                Image gif = Image.GetInstance(pp);
-                gif.SetAbsolutePosition(39, 369);
+                Image logo = Image.GetInstance(logo_azi);
+                logo.SetAbsolutePosition(39, 369);
                 PdfContentByte cb1 = pdfStamper.GetOverContent(4);
                 float[] positions1 = acroFields.GetFieldPositions("logo");
-                cb1.AddImage(gif);
+                cb1.AddImage(logo);
             }
 
 
@@ -261,24 +253,21 @@ namespace sm_cig_pdf
             PdfContentByte cb = pdfStamper.GetOverContent(2);
             cb.BeginText();
             cb.SetFontAndSize(ffont.BaseFont, 8);
-            string text = prog_fie;
-            cb.ShowTextAligned(PdfContentByte.ALIGN_LEFT, text, 20, 10, 0);
+            cb.ShowTextAligned(PdfContentByte.ALIGN_LEFT, prog_fie, 20, 10, 0);
             cb.EndText();
 
             prog_fie = record20.Substring(146, 16) + "/3";
             PdfContentByte cb2 = pdfStamper.GetOverContent(3);
             cb2.BeginText();
             cb2.SetFontAndSize(ffont.BaseFont, 8);
-            string text2 = prog_fie;
-            cb2.ShowTextAligned(PdfContentByte.ALIGN_LEFT, text2, 20, 10, 0);
+            cb2.ShowTextAligned(PdfContentByte.ALIGN_LEFT, prog_fie, 20, 10, 0);
             cb2.EndText();
 
             prog_fie = record20.Substring(146, 16) + "/4";
             PdfContentByte cb3 = pdfStamper.GetOverContent(4);
             cb3.BeginText();
             cb3.SetFontAndSize(ffont.BaseFont, 8);
-            string text3 = prog_fie;
-            cb3.ShowTextAligned(PdfContentByte.ALIGN_LEFT, text3, 20, 10, 0);
+            cb3.ShowTextAligned(PdfContentByte.ALIGN_LEFT, prog_fie, 20, 10, 0);
             cb3.EndText();
             if (record30.Length > 0)
             {
@@ -380,8 +369,8 @@ namespace sm_cig_pdf
                     acroFields.SetFieldProperty("inf  1." + cont2, "flags", 4, null);
                     acroFields.SetField("inf  1." + cont2, records40[cont2].ToString().Substring(115, 2));
                     acroFields.SetField("DETR" + cont2, Convert.ToInt32(records40[cont2].ToString().Substring(101, 6)) + "," + records40[cont2].ToString().Substring(107, 2));
-                    api = 1 + Convert.ToInt32(records40[cont2].ToString().Substring(56, 2)) + Convert.ToInt32(records40[cont2].ToString().Substring(58, 1)) + Convert.ToInt32(records40[cont2].ToString().Substring(59, 1));
-                    acroFields.SetField("COMP" + cont2, api.ToString());
+                    num_comp = 1 + Convert.ToInt32(records40[cont2].ToString().Substring(56, 2)) + Convert.ToInt32(records40[cont2].ToString().Substring(58, 1)) + Convert.ToInt32(records40[cont2].ToString().Substring(59, 1));
+                    acroFields.SetField("COMP" + cont2, num_comp.ToString());
                     acroFields.SetField("ANF" + cont2, Convert.ToInt32(records40[cont2].ToString().Substring(60, 5)) + "," + records40[cont2].ToString().Substring(65, 2));
                     if (Convert.ToInt32(records40[cont2].ToString().Substring(60, 7)) == 0) acroFields.SetField("COMP" + cont2, "-");
                     string vd = records40[cont2].ToString().Substring(110, 1);

@@ -19,7 +19,7 @@ namespace sm_cig_pdf
         private iTextSharp.text.pdf.AcroFields acroFields;
         private string tipo_file;
         private string tipo_pdf;
-        private string workplaceCode;
+        private string cod_orario;
         private string coord_ban;
         private string appx;
         private string[] temp;
@@ -30,11 +30,11 @@ namespace sm_cig_pdf
         private string ini_or1;
         private string newFile;
         private string iban;
-        private string amountText;
+        private string campo;
         private int num_or;
         private int prog;
         private int monthIndex;
-        private int api;
+        private int num_comp;
         private int orarioRow;
         private int pr;
         private int num_lav;
@@ -79,7 +79,7 @@ namespace sm_cig_pdf
         private string cap_10;
         private string mail_10;
         private string tel_10;
-        private string fileNameBase;
+        private string mat_10;
         private string dal_pe;
         private string al_pe;
         private string dec_pe;
@@ -274,7 +274,7 @@ namespace sm_cig_pdf
                         record20 = "";
                         record30 = "";
                         record50 = "";
-                        workplaceCode = "";
+                        cod_orario = "";
                         textBox1.Visible = true;
                         button1.Visible = false;
                         button4.Visible = false;
