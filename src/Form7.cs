@@ -98,9 +98,9 @@ namespace sm_cig_pdf
         private int imp_cong;
         private int pr;
         private int num_or;
-        private int at;
+        private int pos_barra;
         private int trovato;
-        private bool ax;
+        private bool car_validi;
         private char[] dati_tfr;
         private StreamReader Forari;
 
@@ -424,7 +424,7 @@ namespace sm_cig_pdf
                                     r50_lav++;
                                     num_50++;
                                     rec_50 = rec_sm;
-                                    ValidateMonthlyUpdateRecord(rec_sm, num_rec);
+                                    ValidateExtraMonthRecord(rec_sm, num_rec);
                                     old_tr = "50";
                                     break;
                                 case "70":     //  record 70
@@ -1289,8 +1289,8 @@ namespace sm_cig_pdf
                 num_err++;
                 listBox1.Items.Add(prefisso(num_rec) + " - " + cognono + " - Progressivo individale non numerico");
             }
-            at = rec_sm.Substring(8, 32).IndexOf("/", 0, 32);
-            if (at == -1)
+            pos_barra = rec_sm.Substring(8, 32).IndexOf("/", 0, 32);
+            if (pos_barra == -1)
             {
                 num_err++;
                 listBox1.Items.Add(prefisso(num_rec) + " - " + cognono + " - Assente barra nel campo cognome/nome");
@@ -1340,13 +1340,13 @@ namespace sm_cig_pdf
                 num_err++;
                 listBox1.Items.Add(prefisso(num_rec) + " - " + cognono + " - Comune nascita assente/errato");
             }
-            ax = true;
+            car_validi = true;
             foreach (char c in rec_sm.Substring(48, 23).Trim())
             {
-                if (!lettera(c) && c != ' ' && c != '\'' && c != '.' && ax)
+                if (!lettera(c) && c != ' ' && c != '\'' && c != '.' && car_validi)
                 {
                     listBox1.Items.Add(prefisso(num_rec) + " - " + cognono + " - Carattere non ammesso nel comune di nascita");
-                    ax = false;
+                    car_validi = false;
                 }
             }
             if (rec_sm.Substring(71, 2).Trim().Length < 2 || rec_sm.Substring(71, 2) == "00")
@@ -1354,13 +1354,13 @@ namespace sm_cig_pdf
                 num_err++;
                 listBox1.Items.Add(prefisso(num_rec) + " - " + cognono + " - Provincia nascita assente/errata");
             }
-            ax = true;
+            car_validi = true;
             foreach (char c in rec_sm.Substring(71, 2).Trim())
             {
-                if (!lettera(c) && ax)
+                if (!lettera(c) && car_validi)
                 {
                     listBox1.Items.Add(prefisso(num_rec) + " - " + cognono + " - Carattere non ammesso nella provincia di nascita");
-                    ax = false;
+                    car_validi = false;
                 }
             }
             if (rec_sm.Substring(73, 1).ToUpper() != "M" && rec_sm.Substring(73, 1).ToUpper() != "F")
@@ -1387,13 +1387,13 @@ namespace sm_cig_pdf
                 num_err++;
                 listBox1.Items.Add(prefisso(num_rec) + " - " + cognono + " - Comune residenza assente/errato");
             }
-            ax = true;
+            car_validi = true;
             foreach (char c in rec_sm.Substring(111, 23).Trim())
             {
-                if (!lettera(c) && c != ' ' && c != '\'' && c != '.' && ax)
+                if (!lettera(c) && c != ' ' && c != '\'' && c != '.' && car_validi)
                 {
                     listBox1.Items.Add(prefisso(num_rec) + " - " + cognono + " - Carattere non ammesso nel comune di residenza");
-                    ax = false;
+                    car_validi = false;
                 }
             }
             if (rec_sm.Substring(134, 2).Trim().Length < 2 || rec_sm.Substring(134, 2) == "00")
@@ -1401,13 +1401,13 @@ namespace sm_cig_pdf
                 num_err++;
                 listBox1.Items.Add(prefisso(num_rec) + " - " + cognono + " - Provincia residenza assente/errata");
             }
-            ax = true;
+            car_validi = true;
             foreach (char c in rec_sm.Substring(134, 2).Trim())
             {
-                if (!lettera(c) && ax)
+                if (!lettera(c) && car_validi)
                 {
                     listBox1.Items.Add(prefisso(num_rec) + " - " + cognono + " - Carattere non ammesso nella provincia di residenza");
-                    ax = false;
+                    car_validi = false;
                 }
             }
             if (rec_sm.Substring(146, 16).Trim().Length < 16)
@@ -2429,7 +2429,7 @@ namespace sm_cig_pdf
             }
         }
 
-        public void ValidateMonthlyUpdateRecord(string rec_sm, int num_rec)
+        public void ValidateExtraMonthRecord(string rec_sm, int num_rec)
         {
             err_data = 0;
             err_rec = 0;
@@ -2761,37 +2761,37 @@ namespace sm_cig_pdf
                 string val_pari = "000102030405060708090001020304050607080910111213141516171819202122232425";
                 string val_dispari = "010005070913151719210100050709131517192102041820110306081214161022252423";
                 int somma = 0;
-                ax = true;
+                car_validi = true;
                 foreach (char c in cf)
                 {
-                    if (!lettera(c) && (c < '0' || c > '9') && ax)
+                    if (!lettera(c) && (c < '0' || c > '9') && car_validi)
                     {
                         listBox1.Items.Add(prefisso(num_rec) + " - " + cognono + " - Carattere non ammesso nel CF");
-                        ax = false;
+                        car_validi = false;
                     }
                 }
                 if (cf[15] < 'A' || cf[15] > 'Z' && cf[15] < 'a' || cf[15] > 'z')
                 {
                     listBox1.Items.Add(prefisso(num_rec) + " - " + cognono + " - Carattere di controllo del CF non valido");
-                    ax = false;
+                    car_validi = false;
                 }
                 if (cf[8] < 'A' || cf[8] > 'Z' && cf[8] < 'a' || cf[8] > 'z')
                 {
                     listBox1.Items.Add(prefisso(num_rec) + " - " + cognono + " - Carattere del mese del CF non valido");
-                    ax = false;
+                    car_validi = false;
                 }
                 if (cf[11] < 'A' || cf[11] > 'Z' && cf[11] < 'a' || cf[11] > 'z')
                 {
                     listBox1.Items.Add(prefisso(num_rec) + " - " + cognono + " - 1° Carattere del comune del CF non valido");
-                    ax = false;
+                    car_validi = false;
                 }
-                ax = true;
+                car_validi = true;
                 foreach (char c in cf.Substring(0, 6))
                 {
-                    if (!lettera(c) && ax)
+                    if (!lettera(c) && car_validi)
                     {
                         listBox1.Items.Add(prefisso(num_rec) + " - " + cognono + " - Carattere non ammesso nel cogn.nome del CF");
-                        ax = false;
+                        car_validi = false;
                     }
                 }
                 try
