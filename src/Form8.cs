@@ -63,8 +63,7 @@ namespace sm_cig_pdf
             textBox1.Visible = false;
             ciclo_dec = 0;
             Globals.ciclo = "2";
-            string max="0000000000";
-            Form f6 = new Form6(max);
+            Form f6 = new Form6("0000000000");
             Form.ActiveForm.Activate();
             f6.ShowDialog();
             f6.Focus();
@@ -163,7 +162,7 @@ namespace sm_cig_pdf
                     System.Data.OleDb.OleDbConnection conn_ciclo_20;
                     System.Data.OleDb.OleDbCommand cmd_ciclo_20;
                     System.Data.OleDb.OleDbDataReader rdr_ciclo_20;
-                    System.Data.OleDb.OleDbDataReader rdr2_ciclo_20;
+                    System.Data.OleDb.OleDbDataReader rdr_ciclo_70;
 
                     System.Data.OleDb.OleDbCommand cmd_ciclo_40;
                     System.Data.OleDb.OleDbDataReader rdr_ciclo_40;
@@ -188,7 +187,7 @@ namespace sm_cig_pdf
                     rdr_ciclo_20 = cmd_ciclo_20.ExecuteReader();
 
                     cmd_ciclo_40 = new System.Data.OleDb.OleDbCommand();
-                    rdr2_ciclo_20 = null;
+                    rdr_ciclo_70 = null;
 
                     cmd_ciclo_70 = new System.Data.OleDb.OleDbCommand();
 
@@ -315,7 +314,7 @@ namespace sm_cig_pdf
                                     query_ciclo_70 = "SELECT * FROM [CIG_70$] WHERE PROG_IND=" + i;
                                     cmd_ciclo_70.Connection = conn_ciclo_20;
                                     cmd_ciclo_70.CommandText = query_ciclo_70;
-                                    rdr2_ciclo_20 = cmd_ciclo_70.ExecuteReader();
+                                    rdr_ciclo_70 = cmd_ciclo_70.ExecuteReader();
                  
                                     num_70 = 0;
                                     ind_cod_det = 0;
@@ -339,32 +338,32 @@ namespace sm_cig_pdf
                                     ind_cod_det = 0;
                                     try
                                     {
-                                        while (rdr2_ciclo_20.Read())
+                                        while (rdr_ciclo_70.Read())
                                         {
-                                            cod_det[ind_cod_det] = rdr2_ciclo_20["COD_DET_1"].ToString().Trim();
-                                            cod_fis[ind_cod_det] = rdr2_ciclo_20["COD_FIS_1"].ToString().Trim();
+                                            cod_det[ind_cod_det] = rdr_ciclo_70["COD_DET_1"].ToString().Trim();
+                                            cod_fis[ind_cod_det] = rdr_ciclo_70["COD_FIS_1"].ToString().Trim();
                                             ind_cod_det++;
-                                            cod_det[ind_cod_det] = rdr2_ciclo_20["COD_DET_2"].ToString().Trim();
-                                            cod_fis[ind_cod_det] = rdr2_ciclo_20["COD_FIS_2"].ToString().Trim();
+                                            cod_det[ind_cod_det] = rdr_ciclo_70["COD_DET_2"].ToString().Trim();
+                                            cod_fis[ind_cod_det] = rdr_ciclo_70["COD_FIS_2"].ToString().Trim();
                                             ind_cod_det++;
-                                            cod_det[ind_cod_det] = rdr2_ciclo_20["COD_DET_3"].ToString().Trim();
-                                            cod_fis[ind_cod_det] = rdr2_ciclo_20["COD_FIS_3"].ToString().Trim();
+                                            cod_det[ind_cod_det] = rdr_ciclo_70["COD_DET_3"].ToString().Trim();
+                                            cod_fis[ind_cod_det] = rdr_ciclo_70["COD_FIS_3"].ToString().Trim();
                                             ind_cod_det++;
-                                            cod_det[ind_cod_det] = rdr2_ciclo_20["COD_DET_4"].ToString().Trim();
-                                            cod_fis[ind_cod_det] = rdr2_ciclo_20["COD_FIS_4"].ToString().Trim();
+                                            cod_det[ind_cod_det] = rdr_ciclo_70["COD_DET_4"].ToString().Trim();
+                                            cod_fis[ind_cod_det] = rdr_ciclo_70["COD_FIS_4"].ToString().Trim();
                                             ind_cod_det++;
-                                            cod_det[ind_cod_det] = rdr2_ciclo_20["COD_DET_5"].ToString().Trim();
-                                            cod_fis[ind_cod_det] = rdr2_ciclo_20["COD_FIS_5"].ToString().Trim();
+                                            cod_det[ind_cod_det] = rdr_ciclo_70["COD_DET_5"].ToString().Trim();
+                                            cod_fis[ind_cod_det] = rdr_ciclo_70["COD_FIS_5"].ToString().Trim();
                                             ind_cod_det++;
                                             num_70 = num_70 + 1;
-                                            textBox1.Text = rdr2_ciclo_20["COGNOME"].ToString().Trim() + "/" + rdr2_ciclo_20["NOME"].ToString();
+                                            textBox1.Text = rdr_ciclo_70["COGNOME"].ToString().Trim() + "/" + rdr_ciclo_70["NOME"].ToString();
                                         }
                                     }
                                     catch
                                     {
                                         MessageBox.Show("errore  ciclo 70");
                                     }
-                                    rdr2_ciclo_20.Close();
+                                    rdr_ciclo_70.Close();
                                     // Fine caricamento dettraz.
 
                                     if (lav_ass != null)
