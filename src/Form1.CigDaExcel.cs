@@ -23,7 +23,7 @@ namespace sm_cig_pdf
             diag = openFileDialog1.ShowDialog();
             String msg_xls = "";
             String op = openFileDialog1.FileName;
-            if (op.Length == 0 || op.ToString() == "*.xls")
+            if (op.Length == 0 || op == "*.xls")
             {
                 MessageBox.Show("Nessun file selezionato");
             }
@@ -378,7 +378,7 @@ namespace sm_cig_pdf
                                         record20 += (Xlread1["PROV_NASCITA"].ToString().Trim() + "  ").Substring(0, 2);
                                         record20 += Xlread1["SESSO"].ToString().Trim().Substring(0, 1);
                                         record20 += (Xlread1["INDIRIZZO"].ToString() + "                                ").Substring(0, 32);
-                                        record20 += (Xlread1["CAP"].ToString().ToString().Trim() + "00000").Substring(0, 5);
+                                        record20 += (Xlread1["CAP"].ToString().Trim() + "00000").Substring(0, 5);
                                         record20 += (Xlread1["COMUNE RES"].ToString() + "                       ").Substring(0, 23);
                                         record20 += (Xlread1["PROV_RES"].ToString().Trim() + "   ").Substring(0, 3);
                                         record20 += "         ";
@@ -414,8 +414,8 @@ namespace sm_cig_pdf
                                         {
                                             record20 += "0000";
                                         }
-                                        record20 += (Xlread1["PREF_TELEF"].ToString().ToString().Trim() + "0000").Substring(0, 4);
-                                        record20 += (Xlread1["NUM_TELEF"].ToString().ToString().Trim() + "0000000000").Substring(0, 10);
+                                        record20 += (Xlread1["PREF_TELEF"].ToString().Trim() + "0000").Substring(0, 4);
+                                        record20 += (Xlread1["NUM_TELEF"].ToString().Trim() + "0000000000").Substring(0, 10);
                                         record20 += (Xlread1["STATO CIVILE"].ToString().Trim() + "0").Substring(0, 1);
                                         record20 += (Xlread1["TIT PENS"].ToString().Trim() + "0").Substring(0, 1);
                                         record20 += (Xlread1["TIT STUDIO"].ToString().Trim() + "0").Substring(0, 1);
@@ -438,11 +438,11 @@ namespace sm_cig_pdf
                                             record20 += cod;
                                             try
                                             {
-                                                temp = record20.ToString().Substring(203, 23).Split(' ');
+                                                temp = record20.Substring(203, 23).Split(' ');
                                                 if (temp[1] != null)
                                                 {
-                                                    MessageBox.Show("Cancellata la coordinata bancaria di " + record20.ToString().Substring(8, 32).Trim() + ": contiene degli spazi !");
-                                                    record20 = record20.ToString().Substring(0, 203) + "                       L";
+                                                    MessageBox.Show("Cancellata la coordinata bancaria di " + record20.Substring(8, 32).Trim() + ": contiene degli spazi !");
+                                                    record20 = record20.Substring(0, 203) + "                       L";
                                                 }
                                             }
                                             catch
@@ -452,17 +452,17 @@ namespace sm_cig_pdf
                                             {
                                                 if (Xlread1["COD QUAL"].ToString() == "")
                                                 {
-                                                    record20 = record20.ToString().Substring(0, 227) + "   ";
+                                                    record20 = record20.Substring(0, 227) + "   ";
                                                 }
                                                 else
                                                 {
                                                     String cod_qual = Xlread1["COD QUAL"].ToString() + "   ";
-                                                    record20 = record20.ToString().Substring(0, 227) + cod_qual.Substring(cod_qual.Length - 3, 3);
+                                                    record20 = record20.Substring(0, 227) + cod_qual.Substring(cod_qual.Length - 3, 3);
                                                 }
                                             }
                                             catch
                                             {
-                                                record20 = record20.ToString().Substring(0, 227) + "   ";
+                                                record20 = record20.Substring(0, 227) + "   ";
                                             }
 
 
@@ -494,8 +494,8 @@ namespace sm_cig_pdf
                                                 stringa = (98 - Convert.ToInt32(esito)).ToString();
                                                 stringa = "0" + stringa;
                                                 stringa = stringa.Substring(stringa.Length - 2, 1) + stringa.Substring(stringa.Length - 1, 1);
-                                                record20 = record20.ToString().Substring(0, 230) + "IT";
-                                                record20 = record20.ToString().Substring(0, 232) + stringa;
+                                                record20 = record20.Substring(0, 230) + "IT";
+                                                record20 = record20.Substring(0, 232) + stringa;
                                             }
 
 
@@ -650,7 +650,7 @@ namespace sm_cig_pdf
                                             {
                                                 MessageBox.Show("Errore il rec.30 deve essere unico");
                                             }
-                                            if (record30.ToString().Substring(8, 32) == "00000000000000000000000000000000" && record30.ToString().Substring(64, 16) == "       00000000 ")
+                                            if (record30.Substring(8, 32) == "00000000000000000000000000000000" && record30.Substring(64, 16) == "       00000000 ")
                                             {
                                                 MessageBox.Show(textBox1.Text + " : Record TFR vuoto !");
                                                 cont_cig_30--;
@@ -1575,7 +1575,7 @@ namespace sm_cig_pdf
                                                 {
                                                     MessageBox.Show("Errore : Ammesso un solo record 50");
                                                 }
-                                                if (record50.ToString().Substring(8, 28) == "0000000000000000000000000000")
+                                                if (record50.Substring(8, 28) == "0000000000000000000000000000")
                                                 {
                                                     MessageBox.Show(textBox1.Text + " : Record mensilità agg. privo di dati !");
                                                     cont_cig_50--;
@@ -1604,7 +1604,7 @@ namespace sm_cig_pdf
                                             outFile.WriteLine(record20.ToUpper());
                                             if (cont_cig_30 != 0)
                                             {
-                                                if (record30.ToString().Substring(8, 32) != "00000000000000000000000000000000" || record30.ToString().Substring(64, 16) != "       00000000 ")
+                                                if (record30.Substring(8, 32) != "00000000000000000000000000000000" || record30.Substring(64, 16) != "       00000000 ")
                                                 {
                                                     outFile.WriteLine(record30.ToUpper());
                                                     m30++;
@@ -1621,7 +1621,7 @@ namespace sm_cig_pdf
 
                                             if (cont_cig_50 != 0)
                                             {
-                                                if (record50.ToString().Substring(8, 28) != "0000000000000000000000000000")
+                                                if (record50.Substring(8, 28) != "0000000000000000000000000000")
                                                 {
                                                     if (err_3446 == "") { outFile.WriteLine(record50.ToUpper()); m50++; }
                                                     else { MessageBox.Show("Record mensilita' aggiuntiva non inserito : msg.INPS 3446 "); }

@@ -313,7 +313,7 @@ namespace sm_cig_pdf
                         else
                         {
 
-                            String app1 = af.GetField("cognome").ToString().Trim() + "/" + af.GetField("nome").ToString().Trim();
+                            String app1 = af.GetField("cognome").Trim() + "/" + af.GetField("nome").Trim();
                             textBox1.Text = app1;
                             textBox1.Refresh();
 
@@ -713,9 +713,9 @@ namespace sm_cig_pdf
                                             if (coord_ban.Trim().Length < 23 || temp[1] != null)
                                             {
                                                 MessageBox.Show("Cancellata la coordinata bancaria di " +
-                                                                    record_20.ToString().Substring(8, 32).Trim() +
+                                                                    record_20.Substring(8, 32).Trim() +
                                                                     ": contiene degli spazi !");
-                                                record_20 = ( record_20.ToString().Substring(0, 203) +
+                                                record_20 = ( record_20.Substring(0, 203) +
                                                                 "                       L       ");
                                             }
                                             else
@@ -733,7 +733,7 @@ namespace sm_cig_pdf
                                         // coordinata cancellata: pagamento L, senza IBAN
                                         if (record_20.Substring(226, 1) != "L")
                                         {
-                                            record_20 = record_20.ToString().Substring(0, 227) + "   ";
+                                            record_20 = record_20.Substring(0, 227) + "   ";
 
                                             // CALCOLO CHECK BIT
 
@@ -763,8 +763,8 @@ namespace sm_cig_pdf
                                             String int_cin = int_z.ToString();
                                             int_cin = "0" + int_cin;
                                             String int_cin2 = int_cin.Substring(int_cin.Length - 2, 1) + int_cin.Substring(int_cin.Length - 1, 1);
-                                            record_20 = record_20.ToString().Substring(0, 230) + "IT";
-                                            record_20 = record_20.ToString().Substring(0, 232) + int_cin2;
+                                            record_20 = record_20.Substring(0, 230) + "IT";
+                                            record_20 = record_20.Substring(0, 232) + int_cin2;
                                         }
                                     }
                                     else
@@ -1436,7 +1436,7 @@ namespace sm_cig_pdf
                                 if (af.GetField("E_ANNO_1") != "")
                                 {
                                     record50 = "50" + app_progr;
-                                    if (af.GetField("E_ANNO_1").ToString().Trim().Length == 4) { app_ma = af.GetField("E_ANNO_1"); }
+                                    if (af.GetField("E_ANNO_1").Trim().Length == 4) { app_ma = af.GetField("E_ANNO_1"); }
                                     else { app_ma = ("0000" + af.GetField("E_ANNO_1")).Substring(af.GetField("E_ANNO_1").Trim().Length, 4); }
                                     if (af.GetField("E_dal_1") == "") { record50 += "00000000"; }
                                     else { record50 += app_ma + af.GetField("E_dal_1").Substring(3, 2) + af.GetField("E_dal_1").Substring(0, 2); }
@@ -1465,7 +1465,7 @@ namespace sm_cig_pdf
                                         int vk4 = (Convert.ToInt32(Convert.ToDecimal(campo) * 100) / 100);
                                         app_me = (("000000" + vk4.ToString().Trim()).Substring(vk4.ToString().Trim().Length, 6));
                                     }
-                                    if (record50.Substring(8, 22).ToString() != "0000000000000000000000") { record50 += app_me + "A"; }
+                                    if (record50.Substring(8, 22) != "0000000000000000000000") { record50 += app_me + "A"; }
                                     else { record50 += app_me + " "; }
                                     if (af.GetField("CIG1") == "") { app_me = "0000"; }
                                     else
@@ -1496,7 +1496,7 @@ namespace sm_cig_pdf
                                     }
                                     record50 += app_me + codsind;
 
-                                    if (af.GetField("E_ANNO_2").ToString().Trim().Length == 4) { app_ma = af.GetField("E_ANNO_2"); }
+                                    if (af.GetField("E_ANNO_2").Trim().Length == 4) { app_ma = af.GetField("E_ANNO_2"); }
                                     else { app_ma = ("0000" + af.GetField("E_ANNO_2")).Substring(af.GetField("E_ANNO_2").Trim().Length, 4); }
                                     if (af.GetField("E_dal_2") == "") { record50 += "00000000"; }
                                     else { record50 += app_ma + af.GetField("E_dal_2").Substring(3, 2) + af.GetField("E_dal_2").Substring(0, 2); }
@@ -1553,7 +1553,7 @@ namespace sm_cig_pdf
                                         tot_tra += Convert.ToDecimal(vk4) / 100;
                                     }
                                     record50 += app_me + codsind;
-                                    if (af.GetField("E_ANNO_3").ToString().Trim().Length == 4) { app_ma = af.GetField("E_ANNO_3"); }
+                                    if (af.GetField("E_ANNO_3").Trim().Length == 4) { app_ma = af.GetField("E_ANNO_3"); }
                                     else { app_ma = ("0000" + af.GetField("E_ANNO_3")).Substring(af.GetField("E_ANNO_3").Trim().Length, 4); }
                                     if (af.GetField("E_dal_3") == "") { record50 += "00000000"; }
                                     else { record50 += app_ma + af.GetField("E_dal_3").Substring(3, 2) + af.GetField("E_dal_3").Substring(0, 2); }
@@ -1609,7 +1609,7 @@ namespace sm_cig_pdf
                                         tot_tra += Convert.ToDecimal(vk4) / 100;
                                     }
                                     record50 += app_me + codsind;
-                                    if (af.GetField("E_ANNO_4").ToString().Trim().Length == 4) { app_ma = af.GetField("E_ANNO_4"); }
+                                    if (af.GetField("E_ANNO_4").Trim().Length == 4) { app_ma = af.GetField("E_ANNO_4"); }
                                     else { app_ma = ("0000" + af.GetField("E_ANNO_4")).Substring(af.GetField("E_ANNO_4").Trim().Length, 4); }
                                     if (af.GetField("E_dal_4") == "") { record50 += "00000000"; }
                                     else { record50 += app_ma + af.GetField("E_dal_4").Substring(3, 2) + af.GetField("E_dal_4").Substring(0, 2); }

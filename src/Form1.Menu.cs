@@ -65,7 +65,7 @@ namespace sm_cig_pdf
 				{
 					Environment.Exit(0);
 				}
-				string percorso = folderBrowserDialog1.SelectedPath.ToString();
+				string percorso = folderBrowserDialog1.SelectedPath;
 				
 				int vfile=0;
 				if (tipo_file == "pdf")
@@ -80,7 +80,7 @@ namespace sm_cig_pdf
 						continue;
 					}
 					string [] f = Directory.GetFiles(percorso,"*.pdf");
-					pdfReader = new PdfReader(f[0].ToString());
+					pdfReader = new PdfReader(f[0]);
 					iTextSharp.text.pdf.AcroFields af = pdfReader.AcroFields;
 					int _NumeroCampi = pdfReader.AcroFields.Fields.Count;
 					if (_NumeroCampi == 243 ) { tipo_pdf = "0"; }

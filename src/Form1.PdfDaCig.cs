@@ -49,7 +49,7 @@ namespace sm_cig_pdf
             acroFields.SetField("tit_studio", record20.Substring(202, 1));
             acroFields.SetField("st_civile", record20.Substring(200, 1));
             acroFields.SetField("MATRICOLA AZ", record10.Substring(2, 10));
-            if (IsNumeric(record10.Substring(143, 6).ToString()))
+            if (IsNumeric(record10.Substring(143, 6)))
             {
                 acroFields.SetField("decr_conc", Convert.ToInt32(record10.Substring(143, 6)).ToString());
             }
@@ -60,7 +60,7 @@ namespace sm_cig_pdf
             acroFields.SetField("qualif", record20.Substring(162, 1).ToUpper());
 
             acroFields.SetField("B_dal_1", record10.Substring(133, 2) + "/" + record10.Substring(131, 2) + "/" + record10.Substring(127, 4));
-            if (record20.Substring(162, 1) == "1" || record20.Substring(162, 1) == "7" || record20.Substring(162, 1) == "W" || record20.Substring(162, 1).ToString() == "O" || record20.Substring(162, 1).ToString() == "4")
+            if (record20.Substring(162, 1) == "1" || record20.Substring(162, 1) == "7" || record20.Substring(162, 1) == "W" || record20.Substring(162, 1) == "O" || record20.Substring(162, 1) == "4")
             {
                 companyHours = record10.Substring(183, 5) + record10.Substring(214, 2);
                 acroFields.SetField("B_giorni_1", record10.Substring(187, 1));
@@ -81,35 +81,35 @@ namespace sm_cig_pdf
             }
             if (records40[1].Length > 0)
             {
-                initialDate = records40[1].ToString().Substring(10, 6) + "01";
+                initialDate = records40[1].Substring(10, 6) + "01";
                 if (initialDate.CompareTo(record10.Substring(127, 8)) > 0)
-                    acroFields.SetField("B_dal_1", "01/" + records40[1].ToString().Substring(14, 2) + "/" + records40[1].ToString().Substring(10, 4));
+                    acroFields.SetField("B_dal_1", "01/" + records40[1].Substring(14, 2) + "/" + records40[1].Substring(10, 4));
                 if (records40[1].Substring(117, 8) != "00000000")
                 {
                     if (records40[1].Substring(117, 8).CompareTo(initialDate) > 0)
                         acroFields.SetField("B_dal_1",
-                            records40[1].ToString().Substring(123, 2) + "/"
-                            + records40[1].ToString().Substring(121, 2) + "/"
-                            + records40[1].ToString().Substring(117, 4));
+                            records40[1].Substring(123, 2) + "/"
+                            + records40[1].Substring(121, 2) + "/"
+                            + records40[1].Substring(117, 4));
                 }
-                cod_orario = records40[1].ToString().Substring(168, 2);
+                cod_orario = records40[1].Substring(168, 2);
                 if (cod_orario == "  ")
                 {
                     cod_orario = "00";
                 }
-                if (records40[1].ToString().Substring(168, 2) == "  ") 
+                if (records40[1].Substring(168, 2) == "  ") 
                 {
-                    workHours = records40[1].ToString().Substring(96, 5) + "00";
+                    workHours = records40[1].Substring(96, 5) + "00";
                 }
                 else
                 {
-                    workHours = records40[1].ToString().Substring(96, 5) + records40[1].ToString().Substring(168, 2);
+                    workHours = records40[1].Substring(96, 5) + records40[1].Substring(168, 2);
                 }
 
                 if (workHours != companyHours & workHours != "0000000")
                 {
-                    acroFields.SetField("B_giorni_1", records40[1].ToString().Substring(100, 1));
-                    acroFields.SetField("B_ore_1", records40[1].ToString().Substring(96, 2) + "," + records40[1].ToString().Substring(98, 2));
+                    acroFields.SetField("B_giorni_1", records40[1].Substring(100, 1));
+                    acroFields.SetField("B_ore_1", records40[1].Substring(96, 2) + "," + records40[1].Substring(98, 2));
                     acroFields.SetField("B_dal_2", "n.d.");
                     acroFields.SetField("B_giorni_2", "");
                     acroFields.SetField("B_ore_2", "");
@@ -120,17 +120,17 @@ namespace sm_cig_pdf
                     for (orarioRow = 1; orarioRow <= num_or; orarioRow++)
                     {
 
-                        if (workHours == rec_or[orarioRow].ToString().Substring(0, 7))
+                        if (workHours == rec_or[orarioRow].Substring(0, 7))
                         {
                             cont_read = true;
 
-                            acroFields.SetField("B_lun", rec_or[orarioRow].ToString().Substring(8, 4));
-                            acroFields.SetField("B_mart", rec_or[orarioRow].ToString().Substring(13, 4));
-                            acroFields.SetField("B_merc", rec_or[orarioRow].ToString().Substring(18, 4));
-                            acroFields.SetField("B_giov", rec_or[orarioRow].ToString().Substring(23, 4));
-                            acroFields.SetField("B_ven", rec_or[orarioRow].ToString().Substring(28, 4));
-                            acroFields.SetField("B_sab", rec_or[orarioRow].ToString().Substring(33, 4));
-                            acroFields.SetField("B_dom", rec_or[orarioRow].ToString().Substring(38, 4));
+                            acroFields.SetField("B_lun", rec_or[orarioRow].Substring(8, 4));
+                            acroFields.SetField("B_mart", rec_or[orarioRow].Substring(13, 4));
+                            acroFields.SetField("B_merc", rec_or[orarioRow].Substring(18, 4));
+                            acroFields.SetField("B_giov", rec_or[orarioRow].Substring(23, 4));
+                            acroFields.SetField("B_ven", rec_or[orarioRow].Substring(28, 4));
+                            acroFields.SetField("B_sab", rec_or[orarioRow].Substring(33, 4));
+                            acroFields.SetField("B_dom", rec_or[orarioRow].Substring(38, 4));
                             orarioRow = num_or + 1;
 
                         }
@@ -147,13 +147,13 @@ namespace sm_cig_pdf
                     }
 
                 }
-                if (records40[1].ToString().Substring(111, 4) != "0000" || record20.ToString().Substring(182, 4) != "0000")
+                if (records40[1].Substring(111, 4) != "0000" || record20.Substring(182, 4) != "0000")
                 {
                     acroFields.SetFieldProperty("cod_sind", "flags", 4, null);
                     acroFields.SetFieldProperty("sigla_sind", "flags", 4, null);
-                    if (records40[1].ToString().Substring(111, 4) != "0000")
-                        acroFields.SetField("cod_sind", records40[1].ToString().Substring(111, 4));
-                    else acroFields.SetField("cod_sind", record20.ToString().Substring(182, 4));
+                    if (records40[1].Substring(111, 4) != "0000")
+                        acroFields.SetField("cod_sind", records40[1].Substring(111, 4));
+                    else acroFields.SetField("cod_sind", record20.Substring(182, 4));
                     acroFields.SetField("sind_si/no", "3");
                     acroFields.SetField("sigla_sind", "n.d.");
                 }
@@ -162,7 +162,7 @@ namespace sm_cig_pdf
                 {
                     acroFields.SetField("sind_si/no", "2");
                 }
-                if (records40[1].ToString().Substring(109, 1).ToUpper() == "S")
+                if (records40[1].Substring(109, 1).ToUpper() == "S")
                 {
                     acroFields.SetField("LSU_si/no", "3");
                     acroFields.SetFieldProperty("info_LSU_1", "flags", 4, null);
@@ -314,51 +314,51 @@ namespace sm_cig_pdf
                 monthIndex++;
                 if (cont2 < 7)
                 {
-                    totore[cont2] = Convert.ToInt32(records40[cont2].ToString().Substring(18, 4)) +
-                            Convert.ToInt32(records40[cont2].ToString().Substring(23, 4)) +
-                            Convert.ToInt32(records40[cont2].ToString().Substring(28, 4)) +
-                            Convert.ToInt32(records40[cont2].ToString().Substring(33, 4)) +
-                            Convert.ToInt32(records40[cont2].ToString().Substring(38, 4)) +
-                            Convert.ToInt32(records40[cont2].ToString().Substring(43, 4));
-                    acroFields.SetField("DA" + cont2, records40[cont2].ToString().Substring(10, 4));
-                    acroFields.SetField("DM_" + cont2, records40[cont2].ToString().Substring(14, 2));
-                    acroFields.SetField("DT_" + cont2, records40[cont2].ToString().Substring(16, 1));
-                    flagValue = records40[cont2].ToString().Substring(17, 1);
+                    totore[cont2] = Convert.ToInt32(records40[cont2].Substring(18, 4)) +
+                            Convert.ToInt32(records40[cont2].Substring(23, 4)) +
+                            Convert.ToInt32(records40[cont2].Substring(28, 4)) +
+                            Convert.ToInt32(records40[cont2].Substring(33, 4)) +
+                            Convert.ToInt32(records40[cont2].Substring(38, 4)) +
+                            Convert.ToInt32(records40[cont2].Substring(43, 4));
+                    acroFields.SetField("DA" + cont2, records40[cont2].Substring(10, 4));
+                    acroFields.SetField("DM_" + cont2, records40[cont2].Substring(14, 2));
+                    acroFields.SetField("DT_" + cont2, records40[cont2].Substring(16, 1));
+                    flagValue = records40[cont2].Substring(17, 1);
                     if (flagValue == "0" | flagValue == " ") flagValue = "N";
                     if (flagValue == "1") flagValue = "S";
                     acroFields.SetField("C_s/n_" + cont2, flagValue);
-                    acroFields.SetField("A" + cont2, records40[cont2].ToString().Substring(18, 2) + "," + records40[cont2].ToString().Substring(20, 2));
-                    flagValue = records40[cont2].ToString().Substring(22, 1);
+                    acroFields.SetField("A" + cont2, records40[cont2].Substring(18, 2) + "," + records40[cont2].Substring(20, 2));
+                    flagValue = records40[cont2].Substring(22, 1);
                     if (flagValue == "0" | flagValue == " ") flagValue = "N";
                     if (flagValue == "1") flagValue = "S";
                     acroFields.SetField("C_s/n_" + (cont2 + 6), flagValue);
-                    acroFields.SetField("B" + cont2, records40[cont2].ToString().Substring(23, 2) + "," + records40[cont2].ToString().Substring(25, 2));
-                    flagValue = records40[cont2].ToString().Substring(27, 1);
+                    acroFields.SetField("B" + cont2, records40[cont2].Substring(23, 2) + "," + records40[cont2].Substring(25, 2));
+                    flagValue = records40[cont2].Substring(27, 1);
                     if (flagValue == "0" | flagValue == " ") flagValue = "N";
                     if (flagValue == "1") flagValue = "S";
                     acroFields.SetField("C_s/n_" + (cont2 + 12), flagValue);
-                    acroFields.SetField("C" + cont2, records40[cont2].ToString().Substring(28, 2) + "," + records40[cont2].ToString().Substring(30, 2));
-                    flagValue = records40[cont2].ToString().Substring(32, 1);
+                    acroFields.SetField("C" + cont2, records40[cont2].Substring(28, 2) + "," + records40[cont2].Substring(30, 2));
+                    flagValue = records40[cont2].Substring(32, 1);
                     if (flagValue == "0" | flagValue == " ") flagValue = "N";
                     if (flagValue == "1") flagValue = "S";
                     acroFields.SetField("C_s/n_" + (cont2 + 18), flagValue);
-                    acroFields.SetField("D" + cont2, records40[cont2].ToString().Substring(33, 2) + "," + records40[cont2].ToString().Substring(35, 2));
-                    flagValue = records40[cont2].ToString().Substring(37, 1);
+                    acroFields.SetField("D" + cont2, records40[cont2].Substring(33, 2) + "," + records40[cont2].Substring(35, 2));
+                    flagValue = records40[cont2].Substring(37, 1);
                     if (flagValue == "0" | flagValue == " ") flagValue = "N";
                     if (flagValue == "1") flagValue = "S";
                     acroFields.SetField("C_s/n_" + (cont2 + 24), flagValue);
-                    acroFields.SetField("E" + cont2, records40[cont2].ToString().Substring(38, 2) + "," + records40[cont2].ToString().Substring(40, 2));
-                    flagValue = records40[cont2].ToString().Substring(42, 1);
+                    acroFields.SetField("E" + cont2, records40[cont2].Substring(38, 2) + "," + records40[cont2].Substring(40, 2));
+                    flagValue = records40[cont2].Substring(42, 1);
                     if (flagValue == "0" | flagValue == " ") flagValue = "N";
                     if (flagValue == "1") flagValue = "S";
                     acroFields.SetField("C_s/n_" + (cont2 + 30), flagValue);
-                    acroFields.SetField("F" + cont2, records40[cont2].ToString().Substring(43, 2) + "," + records40[cont2].ToString().Substring(45, 2));
+                    acroFields.SetField("F" + cont2, records40[cont2].Substring(43, 2) + "," + records40[cont2].Substring(45, 2));
                     acroFields.SetField("Z" + cont2, (Convert.ToDecimal(totore[cont2]) / 100).ToString("N2"));
-                    acroFields.SetField("DCAL" + cont2, Convert.ToInt32(records40[cont2].ToString().Substring(47, 3)) + "," + records40[cont2].ToString().Substring(50, 2));
-                    acroFields.SetField("DAZ" + cont2, Convert.ToInt32(records40[cont2].ToString().Substring(52, 2)) + "," + records40[cont2].ToString().Substring(54, 2));
-                    acroFields.SetField("TRA" + cont2, Convert.ToInt32(records40[cont2].ToString().Substring(83, 5)) + "," + records40[cont2].ToString().Substring(88, 2));
+                    acroFields.SetField("DCAL" + cont2, Convert.ToInt32(records40[cont2].Substring(47, 3)) + "," + records40[cont2].Substring(50, 2));
+                    acroFields.SetField("DAZ" + cont2, Convert.ToInt32(records40[cont2].Substring(52, 2)) + "," + records40[cont2].Substring(54, 2));
+                    acroFields.SetField("TRA" + cont2, Convert.ToInt32(records40[cont2].Substring(83, 5)) + "," + records40[cont2].Substring(88, 2));
 
-                    if (records40[cont2].ToString().Substring(141, 1).ToUpper() == "S")
+                    if (records40[cont2].Substring(141, 1).ToUpper() == "S")
                     {
                         acroFields.SetField("rb1." + cont2, "2");
                     }
@@ -367,18 +367,18 @@ namespace sm_cig_pdf
                         acroFields.SetField("rb1." + cont2, "1");
                     }
                     acroFields.SetFieldProperty("inf  1." + cont2, "flags", 4, null);
-                    acroFields.SetField("inf  1." + cont2, records40[cont2].ToString().Substring(115, 2));
-                    acroFields.SetField("DETR" + cont2, Convert.ToInt32(records40[cont2].ToString().Substring(101, 6)) + "," + records40[cont2].ToString().Substring(107, 2));
-                    num_comp = 1 + Convert.ToInt32(records40[cont2].ToString().Substring(56, 2)) + Convert.ToInt32(records40[cont2].ToString().Substring(58, 1)) + Convert.ToInt32(records40[cont2].ToString().Substring(59, 1));
+                    acroFields.SetField("inf  1." + cont2, records40[cont2].Substring(115, 2));
+                    acroFields.SetField("DETR" + cont2, Convert.ToInt32(records40[cont2].Substring(101, 6)) + "," + records40[cont2].Substring(107, 2));
+                    num_comp = 1 + Convert.ToInt32(records40[cont2].Substring(56, 2)) + Convert.ToInt32(records40[cont2].Substring(58, 1)) + Convert.ToInt32(records40[cont2].Substring(59, 1));
                     acroFields.SetField("COMP" + cont2, num_comp.ToString());
-                    acroFields.SetField("ANF" + cont2, Convert.ToInt32(records40[cont2].ToString().Substring(60, 5)) + "," + records40[cont2].ToString().Substring(65, 2));
-                    if (Convert.ToInt32(records40[cont2].ToString().Substring(60, 7)) == 0) acroFields.SetField("COMP" + cont2, "-");
-                    string vd = records40[cont2].ToString().Substring(110, 1);
-                    if (records40[cont2].ToString().Substring(110, 1).ToUpper() == "S")
+                    acroFields.SetField("ANF" + cont2, Convert.ToInt32(records40[cont2].Substring(60, 5)) + "," + records40[cont2].Substring(65, 2));
+                    if (Convert.ToInt32(records40[cont2].Substring(60, 7)) == 0) acroFields.SetField("COMP" + cont2, "-");
+                    string vd = records40[cont2].Substring(110, 1);
+                    if (records40[cont2].Substring(110, 1).ToUpper() == "S")
                     {
                         vd = "2";
                     }
-                    if (records40[cont2].ToString().Substring(110, 1).ToUpper() == "N")
+                    if (records40[cont2].Substring(110, 1).ToUpper() == "N")
                     {
                         vd = "0";
                     }

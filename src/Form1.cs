@@ -212,7 +212,7 @@ namespace sm_cig_pdf
             DialogResult result1 = DialogResult.None;
             result1 = openFileDialog1.ShowDialog();
             String FName = openFileDialog1.FileName;
-            if (FName.Length == 0 || FName.ToString() == "*.*")
+            if (FName.Length == 0 || FName == "*.*")
             {
                 MessageBox.Show("Nessun file selezionato");
             }

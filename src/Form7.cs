@@ -263,7 +263,7 @@ namespace sm_cig_pdf
                     result1 = this.openFileDialog1.ShowDialog();
                     string myresult = result1.ToString();
                     nomef = this.openFileDialog1.FileName;
-                    if (myresult.ToString() == "Cancel" || nomef.Length == 0)
+                    if (myresult == "Cancel" || nomef.Length == 0)
                     {
                         nomef = "U";
                     }
@@ -342,7 +342,7 @@ namespace sm_cig_pdf
                                 rec_sm = File1.ReadLine();
                                 num_rec++;
                             }
-                            if (rec_sm.ToString().Length == 0)
+                            if (rec_sm.Length == 0)
                                 rec_sm = "     ";
                             switch (rec_sm.Substring(0, 2))
                             {
@@ -1270,7 +1270,7 @@ namespace sm_cig_pdf
                 listBox1.Items.Add(prefisso(num_rec) + " - " + cognono + " - Il tipo record 20 deve seguire un TR.10 o un TR.30 o un TR.40 o un TR.50");
                 num_err++;
             }
-            if (rec_sm.ToString().Length < 238)
+            if (rec_sm.Length < 238)
             {
                 num_err++;
                 listBox1.Items.Add(prefisso(num_rec) + " - " + cognono + " - Record anagrafico < 238 byte");

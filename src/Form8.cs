@@ -144,7 +144,7 @@ namespace sm_cig_pdf
                 DialogResult result = new DialogResult();
                 result = this.openFileDialog1.ShowDialog();
                 String file = openFileDialog1.FileName;
-                if (file.Length == 0 || file.ToString() == "*.xls")
+                if (file.Length == 0 || file == "*.xls")
                 {
                     MessageBox.Show("Nessun file selezionato");
                 }
