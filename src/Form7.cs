@@ -390,7 +390,7 @@ namespace sm_cig_pdf
                                     r40_lav = 0;
                                     r50_lav = 0;
                                     r30_lav = 0;
-                                    for (int ft = 0; ft < 33; ft++)
+                                    for (int ft = 0; ft < rec_40.Length; ft++)
                                     {
                                         rec_40[ft] = "";
                                     }
@@ -2824,7 +2824,7 @@ namespace sm_cig_pdf
                 }
                 for (int pos = 0; pos < 15; pos++)
                 {
-                    int ind = caratteri.IndexOf(cf.Substring(pos, 1), 0, 36) * 2;
+                    int ind = caratteri.IndexOf(cf.Substring(pos, 1), 0, caratteri.Length) * 2;
                     if ((pos + 1) % 2 == 0)
                     {
                         somma += Convert.ToInt16(val_pari.Substring(ind, 2));

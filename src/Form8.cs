@@ -329,7 +329,7 @@ namespace sm_cig_pdf
                                     rec_70[4] = "";
                                     ind_cod_det = 0;
 
-                                    while (ind_cod_det < 25)
+                                    while (ind_cod_det < cod_det.Length)
                                     {
                                         cod_det[ind_cod_det] = "";
                                         cod_fis[ind_cod_det] = "";
