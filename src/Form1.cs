@@ -234,37 +234,44 @@ namespace sm_cig_pdf
                     int errore = 0;
                     int nr = 0;
                     int nc;
-                    while(!objReader.EndOfStream && errore == 0)
+                    try
                     {
-                        if (res == 0)
+                        while(!objReader.EndOfStream && errore == 0)
                         {
-                            nc = objReader.Read(riga, 0, 240);
-                            rec_sm = new string(riga);
-                        }
-                        else
-                        {
-                            rec_sm = objReader.ReadLine();
-                        }
+                            if (res == 0)
+                            {
+                                nc = objReader.Read(riga, 0, 240);
+                                rec_sm = new string(riga);
+                            }
+                            else
+                            {
+                                rec_sm = objReader.ReadLine();
+                            }
 
-                        if (nr == 0 && rec_sm.Substring(0, 2) != "00")
-                        { errore = 1; }
-                        if (nr == 1 && rec_sm.Substring(0, 2) != "10")
-                        {
-                            errore = 1;
-                        }
-                        if ((nr == 2 && rec_sm.Substring(0, 2) != "20"))
-                        {
-                            errore = 1;
-                        }
-                        nr++;
-                        if (rec_sm.Substring(0, 2) == "90")
-                        {
-                            eofsw = 1;
-                            record90 = rec_sm;
+                            if (nr == 0 && rec_sm.Substring(0, 2) != "00")
+                            { errore = 1; }
+                            if (nr == 1 && rec_sm.Substring(0, 2) != "10")
+                            {
+                                errore = 1;
+                            }
+                            if ((nr == 2 && rec_sm.Substring(0, 2) != "20"))
+                            {
+                                errore = 1;
+                            }
+                            nr++;
+                            if (rec_sm.Substring(0, 2) == "90")
+                            {
+                                eofsw = 1;
+                                record90 = rec_sm;
+                            }
                         }
                     }
-                    objReader.Close();
-                    if (errore > 0)
+                    finally
+                    {
+                        objReader.Close();
+                    }
+                    // senza il record 90 di chiusura la lettura seguente non avrebbe fine
+                    if (errore > 0 || eofsw == 0)
                     {
                         MessageBox.Show("Il file selezionato non è un file valido");
 
@@ -283,100 +290,106 @@ namespace sm_cig_pdf
                         label2.Refresh();
                         objReader = File.OpenText(FName);
                         eofsw = 0;
-                        if (res == 0)
-                        {
-                            nc = objReader.Read(riga, 0, 240);
-                            rec_00 = new string(riga);
-                            riga = new char[240];
-                            nc = objReader.Read(riga, 0, 240);
-                            record10 = new string(riga);
-                        }
-                        else
-                        {
-                            rec_00 = objReader.ReadLine();
-                            record10 = objReader.ReadLine();
-                        }
-                        if (record10.Substring(188, 5) == "00000" && record10.Substring(183, 5) != "00000")
-                        { record10 = record10.Substring(0, 188) + record10.Substring(183, 5) + record10.Substring(193, 45); }
-                        if (record10.Substring(183, 5) == "00000" && record10.Substring(188, 5) != "00000")
-                        { record10 = record10.Substring(0, 183) + record10.Substring(188, 5) + record10.Substring(188, 50); }
-                        if (record10.Substring(183, 5) == "00000" && record10.Substring(188, 5) == "00000")
-                        { record10 = record10.Substring(0, 183) + "4000540005" + record10.Substring(193); }
-                     
-                        gest_folder();
-                        while (eofsw != 1)
+                        try
                         {
                             if (res == 0)
                             {
                                 nc = objReader.Read(riga, 0, 240);
-                                rec_sm = new string(riga);
+                                rec_00 = new string(riga);
+                                riga = new char[240];
+                                nc = objReader.Read(riga, 0, 240);
+                                record10 = new string(riga);
                             }
                             else
                             {
-                                rec_sm = objReader.ReadLine();
+                                rec_00 = objReader.ReadLine();
+                                record10 = objReader.ReadLine();
                             }
-                            if (rec_sm.Substring(0, 2) == "10")
+                            if (record10.Substring(188, 5) == "00000" && record10.Substring(183, 5) != "00000")
+                            { record10 = record10.Substring(0, 188) + record10.Substring(183, 5) + record10.Substring(193, 45); }
+                            if (record10.Substring(183, 5) == "00000" && record10.Substring(188, 5) != "00000")
+                            { record10 = record10.Substring(0, 183) + record10.Substring(188, 5) + record10.Substring(188, 50); }
+                            if (record10.Substring(183, 5) == "00000" && record10.Substring(188, 5) == "00000")
+                            { record10 = record10.Substring(0, 183) + "4000540005" + record10.Substring(193); }
+                     
+                            gest_folder();
+                            while (eofsw != 1)
                             {
-                                Globals.matazi = rec_sm.Substring(2, 10);
-                                riempi_pdf();
-                                record20 = "";
-                                records40[1] = "";
-                              
-                                    for (nc = 1; nc < prog_mc; nc++)
-                                    {
-                                        records40[nc] = "";
-                                        totore[nc] = 0;
-                                    }
-                                    prog_mc = 0;
-                              
-                                records40[1] = "";
-                                record30 = "";
-                                record50 = "";
-                                record10 = rec_sm;
-                                gest_folder();
-                            }
-                            if (rec_sm.Substring(0, 2) == "20")
-                            {
-                                if (record20.Length > 0)
+                                if (res == 0)
                                 {
-                                    riempi_pdf();
-                                    textBox1.Text = rec_sm.Substring(8, 32);
+                                    nc = objReader.Read(riga, 0, 240);
+                                    rec_sm = new string(riga);
                                 }
-                                record20 = rec_sm;
-                                records40[1] = "";
-                                
-                                   for (nc = 1; nc < prog_mc; nc++)
-                                   {
-                                       records40[nc] = "";
-                                       totore[nc] = 0;
+                                else
+                                {
+                                    rec_sm = objReader.ReadLine();
+                                }
+                                if (rec_sm.Substring(0, 2) == "10")
+                                {
+                                    Globals.matazi = rec_sm.Substring(2, 10);
+                                    riempi_pdf();
+                                    record20 = "";
+                                    records40[1] = "";
+                              
+                                        for (nc = 1; nc < prog_mc; nc++)
+                                        {
+                                            records40[nc] = "";
+                                            totore[nc] = 0;
+                                        }
+                                        prog_mc = 0;
+                              
+                                    records40[1] = "";
+                                    record30 = "";
+                                    record50 = "";
+                                    record10 = rec_sm;
+                                    gest_folder();
+                                }
+                                if (rec_sm.Substring(0, 2) == "20")
+                                {
+                                    if (record20.Length > 0)
+                                    {
+                                        riempi_pdf();
+                                        textBox1.Text = rec_sm.Substring(8, 32);
                                     }
-                                    prog_mc = 0;
-                                records40[1] = "";
-                                record30 = "";
-                                record50 = "";
-                            }
-                            if (rec_sm.Substring(0, 2) == "30")
-                            {
-                                record30 = rec_sm;
-                            }
-                            if (rec_sm.Substring(0, 2) == "40")
-                             {
-                                prog_mc++;
-                                records40[prog_mc] = rec_sm;
-                             }
-                            if (rec_sm.Substring(0, 2) == "50")
-                             {
-                                record50 = rec_sm;
-                             }
-                            if (rec_sm.Substring(0, 2) == "90")
-                            {
-                                record90 = rec_sm;
-                                eofsw = 1;
-                            }
+                                    record20 = rec_sm;
+                                    records40[1] = "";
+                                
+                                       for (nc = 1; nc < prog_mc; nc++)
+                                       {
+                                           records40[nc] = "";
+                                           totore[nc] = 0;
+                                        }
+                                        prog_mc = 0;
+                                    records40[1] = "";
+                                    record30 = "";
+                                    record50 = "";
+                                }
+                                if (rec_sm.Substring(0, 2) == "30")
+                                {
+                                    record30 = rec_sm;
+                                }
+                                if (rec_sm.Substring(0, 2) == "40")
+                                 {
+                                    prog_mc++;
+                                    records40[prog_mc] = rec_sm;
+                                 }
+                                if (rec_sm.Substring(0, 2) == "50")
+                                 {
+                                    record50 = rec_sm;
+                                 }
+                                if (rec_sm.Substring(0, 2) == "90")
+                                {
+                                    record90 = rec_sm;
+                                    eofsw = 1;
+                                }
 
+                            }
+                            riempi_pdf();
                         }
-                        riempi_pdf();
-                        objReader.Close();
+                        finally
+                        {
+                            objReader.Close();
+                        }
                  cigsrc = File.Open(Globals.path_pgm + "\\SM_CIG.srn", FileMode.Open);
                  rec_src = cigsrc.ReadByte();
                  rec_src = cigsrc.ReadByte();

@@ -1,3 +1,5 @@
+using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Windows.Forms;
@@ -48,13 +50,60 @@ namespace Tests
         }
 
         [Fact]
-        public void AFileUnder1440BytesIsRefused()
+        public void AFileUnder1440BytesOrWithoutRecord90IsRefused()
         {
             Ui ui = new Ui();
             MakePdfs(ui, Cig.Write(ui.Folder + "_dati", "corto.txt", new[] { Cig.Header(), Cig.Company() }));
 
             Assert.Contains("Il file selezionato non ha una dimensione valida", ui.Messages);
             Assert.DoesNotContain(Directory.GetFileSystemEntries(ui.Folder), name => Path.GetFileName(name).StartsWith("c:\\CIG_SM\\"));
+
+            // a file cut before its closing record, read a line at a time
+            ui = new Ui();
+            MakePdfs(ui, Lines(ui, Cig.TwoWorkers().Take(9)));
+
+            Assert.Contains("Il file selezionato non è un file valido", ui.Messages);
+            Assert.False(Directory.Exists(ui.Under(Cig.Period)));
+        }
+
+        // records ended by a line feed alone: the program reads them a line at a time
+        private static string Lines(Ui ui, IEnumerable<string> records)
+        {
+            Directory.CreateDirectory(ui.Folder + "_dati");
+            string cig = Path.Combine(ui.Folder + "_dati", "cig.txt");
+            File.WriteAllText(cig, string.Join("\n", records) + "\n");
+            return cig;
+        }
+
+        [Fact]
+        public void ARunStoppedByAnErrorLeavesNoFileOpen()
+        {
+            // an empty line stops the reading of the file
+            Ui ui = new Ui();
+            string cig = Lines(ui, Cig.TwoWorkers().Take(8).Concat(new[] { "" }).Concat(Cig.TwoWorkers().Skip(8)));
+            Record.Exception(() => MakePdfs(ui, cig));
+            Assert.True(Ui.Released(cig));
+
+            // hours that are no number stop the filling of Rossi's form
+            ui = new Ui();
+            string[] records = Cig.TwoWorkers();
+            records[4] = Cig.Month(1, "1X00", "01");
+            cig = Lines(ui, records);
+            Record.Exception(() => MakePdfs(ui, cig));
+            Assert.True(Ui.Released(cig));
+            Assert.True(Ui.Released(Path.Combine(ui.Under(Cig.Period), "0001_" + Cig.Rossi + ".pdf")));
+        }
+
+        [Fact]
+        public void ADeductionAmountThatIsNoNumberIsReported()
+        {
+            Ui ui = new Ui();
+            string[] records = Cig.TwoWorkers();
+            records[3] = Cig.Record(records[3], 71, "0010X0");
+            MakePdfs(ui, Cig.Write(ui.Folder + "_dati", "cig.txt", records));
+
+            Assert.Contains("ROSSI/MARIO".PadRight(32) + " : Trattenute varie errate nel record 30", ui.Messages);
+            Assert.Contains("Programma terminato regolarmente ! Files PDF creati nella cartella: " + Cig.Period.ToUpper(), ui.Messages);
         }
 
         [Fact]

@@ -175,6 +175,20 @@ namespace Tests
             }
         }
 
+        // true when nothing in the program holds the file open: Mono refuses an exclusive open of a file open in the same process, as Windows does
+        public static bool Released(string file)
+        {
+            try
+            {
+                new FileStream(file, FileMode.Open, FileAccess.ReadWrite, FileShare.None).Dispose();
+                return true;
+            }
+            catch (IOException)
+            {
+                return false;
+            }
+        }
+
         public static void Press(Form dialog, string text)
         {
             dialog.Controls.OfType<Button>().First(b => b.Text == text).PerformClick();
