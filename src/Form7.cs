@@ -328,131 +328,137 @@ namespace sm_cig_pdf
                         num_err = 0;
                         old_tr = "  ";
 
-                        while (!File1.EndOfStream)
+                        try
                         {
-                            if (resto == 0)
+                            while (!File1.EndOfStream)
                             {
-                                iret = File1.Read(riga, 0, 240);
-                                rec_sm = new string(riga);
-                                num_rec++;
-                            }
+                                if (resto == 0)
+                                {
+                                    iret = File1.Read(riga, 0, 240);
+                                    rec_sm = new string(riga);
+                                    num_rec++;
+                                }
 
-                            else
-                            {
-                                rec_sm = File1.ReadLine();
-                                num_rec++;
-                            }
-                            if (rec_sm.Length == 0)
-                                rec_sm = "     ";
-                            switch (rec_sm.Substring(0, 2))
-                            {
-                                case "00":     //  record 00
-                                    cognono = "";
-                                    num_00++;
-                                    rec_00 = rec_sm;
-                                    ValidateHeaderRecord(rec_sm, num_rec);
-                                    old_tr = "00";
-                                    break;
-                                case "10":     //  record 10
-                                    prog_20 = 0;
-                                    cognono = "";
-                                    lav_azi = 0;
-                                    ore_azi = 0;
-                                    anf_azi = 0;
-                                    tfr_azi = 0;
-                                    itfr_azi = 0;
-                                    tpen_azi = 0;
-                                    manf_azi = 0;
-                                    ore_cong = 0;
-                                    imp_cong = 0;
-                                    rec_10 = rec_sm;
-                                    if (rec_10.Substring(188, 5) == "00000" && rec_10.Substring(183, 5) != "00000")
-                                    {
-                                        rec_10 = rec_10.Substring(0, 188) + rec_10.Substring(183, 5) + rec_10.Substring(193, 45);
-                                        rec_sm = rec_10;
-                                    }
-                                    if (rec_10.Substring(183, 5) == "00000" && rec_10.Substring(188, 5) != "00000")
-                                    {
-                                        rec_10 = rec_10.Substring(0, 183) + rec_10.Substring(188, 5) + rec_10.Substring(188, 50);
-                                        rec_sm = rec_10;
-                                    }
-                                    if (rec_10.Substring(183, 5) == "00000" && rec_10.Substring(188, 5) == "00000")
-                                    {
-                                        rec_10 = rec_10.Substring(0, 183) + "4000540005" + rec_10.Substring(193);
-                                        rec_sm = rec_10;
-                                    }
-                                    num_10++;
-                                    prog_10 += 1;
-                                    ValidateCompanyRecord(rec_sm, num_rec);
-                                    old_tr = "10";
-                                    break;
-                                case "20":     //  record 20
-                                    r40_lav = 0;
-                                    r50_lav = 0;
-                                    r30_lav = 0;
-                                    for (int ft = 0; ft < rec_40.Length; ft++)
-                                    {
-                                        rec_40[ft] = "";
-                                    }
-                                    cognono = rec_sm.Substring(8, 32).Trim();
-                                    prog_20 += 1;
-                                    num_20++;
-                                    lav_azi++;
-                                    rec_20 = rec_sm;
-                                    prog_mc = 0;
-                                    ValidateWorkerRecord(rec_sm, num_rec);
-                                    old_tr = "20";
-                                    break;
-                                case "30":     //  record 30
-                                    r30_lav += 1;
-                                    rec_30 = rec_sm;
-                                    num_30++;
-                                    ValidateTfrRecord(rec_sm, num_rec);
-                                    old_tr = "30";
-                                    break;
-                                case "40":     //  record 40
-                                    r40_lav++;
-                                    num_40++;
-                                    rec_40[prog_mc] = rec_sm;
-                                    data_ini = ini_azi;
-                                    data_fin = fin_azi;
-                                    ValidateMonthlyRecord(rec_sm, num_rec);
-                                    prog_mc += 1;
-                                    old_tr = "40";
-                                    break;
-                                case "50":     //  record 50
-                                    r50_lav++;
-                                    num_50++;
-                                    rec_50 = rec_sm;
-                                    ValidateExtraMonthRecord(rec_sm, num_rec);
-                                    old_tr = "50";
-                                    break;
-                                case "70":     //  record 70
-                                    num_70++;
-                                    rec_70 = rec_sm;
-                                    ValidateRecord70(rec_sm, num_rec);
-                                    old_tr = "70";
-                                    break;
-                                case "80":     //  record 80
-                                    num_80++;
-                                    rec_80 = rec_sm;
-                                    ValidateTotalsRecord(rec_sm, num_rec);
-                                    old_tr = "80";
-                                    break;
-                                case "90":     //  record 90
-                                    num_90++;
-                                    rec_90 = rec_sm;
-                                    ValidateFooterRecord(rec_sm, num_rec);
-                                    old_tr = "90";
-                                    break;
-                                default:      // tipo record errato
-                                    listBox1.Items.Add(num_rec + " Tipo record non previsto");
-                                    num_err++;
-                                    old_tr = "99";
-                                    break;
+                                else
+                                {
+                                    rec_sm = File1.ReadLine();
+                                    num_rec++;
+                                }
+                                if (rec_sm.Length == 0)
+                                    rec_sm = "     ";
+                                switch (rec_sm.Substring(0, 2))
+                                {
+                                    case "00":     //  record 00
+                                        cognono = "";
+                                        num_00++;
+                                        rec_00 = rec_sm;
+                                        ValidateHeaderRecord(rec_sm, num_rec);
+                                        old_tr = "00";
+                                        break;
+                                    case "10":     //  record 10
+                                        prog_20 = 0;
+                                        cognono = "";
+                                        lav_azi = 0;
+                                        ore_azi = 0;
+                                        anf_azi = 0;
+                                        tfr_azi = 0;
+                                        itfr_azi = 0;
+                                        tpen_azi = 0;
+                                        manf_azi = 0;
+                                        ore_cong = 0;
+                                        imp_cong = 0;
+                                        rec_10 = rec_sm;
+                                        if (rec_10.Substring(188, 5) == "00000" && rec_10.Substring(183, 5) != "00000")
+                                        {
+                                            rec_10 = rec_10.Substring(0, 188) + rec_10.Substring(183, 5) + rec_10.Substring(193, 45);
+                                            rec_sm = rec_10;
+                                        }
+                                        if (rec_10.Substring(183, 5) == "00000" && rec_10.Substring(188, 5) != "00000")
+                                        {
+                                            rec_10 = rec_10.Substring(0, 183) + rec_10.Substring(188, 5) + rec_10.Substring(188, 50);
+                                            rec_sm = rec_10;
+                                        }
+                                        if (rec_10.Substring(183, 5) == "00000" && rec_10.Substring(188, 5) == "00000")
+                                        {
+                                            rec_10 = rec_10.Substring(0, 183) + "4000540005" + rec_10.Substring(193);
+                                            rec_sm = rec_10;
+                                        }
+                                        num_10++;
+                                        prog_10 += 1;
+                                        ValidateCompanyRecord(rec_sm, num_rec);
+                                        old_tr = "10";
+                                        break;
+                                    case "20":     //  record 20
+                                        r40_lav = 0;
+                                        r50_lav = 0;
+                                        r30_lav = 0;
+                                        for (int ft = 0; ft < rec_40.Length; ft++)
+                                        {
+                                            rec_40[ft] = "";
+                                        }
+                                        cognono = rec_sm.Substring(8, 32).Trim();
+                                        prog_20 += 1;
+                                        num_20++;
+                                        lav_azi++;
+                                        rec_20 = rec_sm;
+                                        prog_mc = 0;
+                                        ValidateWorkerRecord(rec_sm, num_rec);
+                                        old_tr = "20";
+                                        break;
+                                    case "30":     //  record 30
+                                        r30_lav += 1;
+                                        rec_30 = rec_sm;
+                                        num_30++;
+                                        ValidateTfrRecord(rec_sm, num_rec);
+                                        old_tr = "30";
+                                        break;
+                                    case "40":     //  record 40
+                                        r40_lav++;
+                                        num_40++;
+                                        rec_40[prog_mc] = rec_sm;
+                                        data_ini = ini_azi;
+                                        data_fin = fin_azi;
+                                        ValidateMonthlyRecord(rec_sm, num_rec);
+                                        prog_mc += 1;
+                                        old_tr = "40";
+                                        break;
+                                    case "50":     //  record 50
+                                        r50_lav++;
+                                        num_50++;
+                                        rec_50 = rec_sm;
+                                        ValidateExtraMonthRecord(rec_sm, num_rec);
+                                        old_tr = "50";
+                                        break;
+                                    case "70":     //  record 70
+                                        num_70++;
+                                        rec_70 = rec_sm;
+                                        ValidateRecord70(rec_sm, num_rec);
+                                        old_tr = "70";
+                                        break;
+                                    case "80":     //  record 80
+                                        num_80++;
+                                        rec_80 = rec_sm;
+                                        ValidateTotalsRecord(rec_sm, num_rec);
+                                        old_tr = "80";
+                                        break;
+                                    case "90":     //  record 90
+                                        num_90++;
+                                        rec_90 = rec_sm;
+                                        ValidateFooterRecord(rec_sm, num_rec);
+                                        old_tr = "90";
+                                        break;
+                                    default:      // tipo record errato
+                                        listBox1.Items.Add(num_rec + " Tipo record non previsto");
+                                        num_err++;
+                                        old_tr = "99";
+                                        break;
+                                }
                             }
                         }
-                        File1.Close();
+                        finally
+                        {
+                            File1.Close();
+                        }
                     }
                 }
 
@@ -1107,9 +1113,9 @@ namespace sm_cig_pdf
                     listBox1.Items.Add(prefisso(num_rec) + " - Data decreto assente con numero decreto impostato");
                 }
             }
-            if (data_app == "00/00/0000")
+            if (data_app != "00/00/0000")
             {
-                if (rec_sm.Substring(143, 6) != "000000" && rec_sm.Substring(143, 6) != "      ")
+                if (rec_sm.Substring(143, 6) == "000000" || rec_sm.Substring(143, 6) == "      ")
                 {
                     num_err++;
                     listBox1.Items.Add(prefisso(num_rec) + " - Numero decreto assente con data decreto impostata");
@@ -1177,9 +1183,9 @@ namespace sm_cig_pdf
                     listBox1.Items.Add(prefisso(num_rec) + " - Data autorizzazione assente con numero autorizzazione impostato");
                 }
             }
-            if (data_app == "00/00/0000")
+            if (data_app != "00/00/0000")
             {
-                if (rec_sm.Substring(157, 12) == "000000000000" && rec_sm.Substring(157, 12) == "            ")
+                if (rec_sm.Substring(157, 12) == "000000000000" || rec_sm.Substring(157, 12) == "            ")
                 {
                     num_err++;
                     listBox1.Items.Add(prefisso(num_rec) + " - Numero autorizzazione assente con data autorizzazione impostata");
@@ -1850,8 +1856,8 @@ namespace sm_cig_pdf
             }
             try
             {
-                fin_am = DateTime.Parse(data_fin).Year.ToString() + ("0" + DateTime.Parse(data_fin).Month.ToString()).Substring(DateTime.Parse(data_fin, format).Month.ToString().Length - 1, 2);
-                ini_am = DateTime.Parse(data_ini).Year.ToString() + ("0" + DateTime.Parse(data_ini).Month.ToString()).Substring(DateTime.Parse(data_ini, format).Month.ToString().Length - 1, 2);
+                fin_am = DateTime.Parse(data_fin, format).Year.ToString() + ("0" + DateTime.Parse(data_fin, format).Month.ToString()).Substring(DateTime.Parse(data_fin, format).Month.ToString().Length - 1, 2);
+                ini_am = DateTime.Parse(data_ini, format).Year.ToString() + ("0" + DateTime.Parse(data_ini, format).Month.ToString()).Substring(DateTime.Parse(data_ini, format).Month.ToString().Length - 1, 2);
             }
             catch
             {
@@ -1862,7 +1868,7 @@ namespace sm_cig_pdf
             {
                 Convert.ToInt32(rec_sm.Substring(10, 4).Trim());
                 mens_am = rec_sm.Substring(10, 4);
-                if (Convert.ToInt32(rec_sm.Substring(10, 4).Trim()) < 1975 && Convert.ToInt32(rec_sm.Substring(14, 4).Trim()) > DateTime.Parse(data_fin, format).Year)
+                if (Convert.ToInt32(rec_sm.Substring(10, 4).Trim()) < 1975 || Convert.ToInt32(rec_sm.Substring(10, 4).Trim()) > DateTime.Parse(data_fin, format).Year)
                 {
                     num_err++;
                     listBox1.Items.Add(prefisso(num_rec) + " - " + cognono + " - Anno mensilita' assente/errato");
@@ -1878,7 +1884,7 @@ namespace sm_cig_pdf
             {
                 int mese = Convert.ToInt32(rec_sm.Substring(14, 2).Trim());
                 mens_am += rec_sm.Substring(14, 2);
-                if (mese < 1 && mese > 12)
+                if (mese < 1 || mese > 12)
                 {
                     num_err++;
                     listBox1.Items.Add(prefisso(num_rec) + " - " + cognono + " - Mese mensilita' errato");

@@ -1,3 +1,6 @@
+using System;
+using System.Globalization;
+using System.IO;
 using System.Linq;
 using System.Windows.Forms;
 using Xunit;
@@ -27,6 +30,43 @@ namespace Tests
             Assert.Null(Check(ui, Cig.TwoWorkers()));
             Assert.Contains(ui.Messages, text => text.StartsWith("Il file non presenta errori formali !")
                 && text.Contains("Rec. lavoratori  ... 2") && text.Contains("Rec. mens.corr.    2") && text.Contains("Numero ore totali   24,00"));
+
+            // on a machine whose dates are month first, the period still holds the months
+            CultureInfo italiano = CultureInfo.DefaultThreadCurrentCulture;
+            CultureInfo.DefaultThreadCurrentCulture = new CultureInfo("en-US");
+            try
+            {
+                ui = new Ui();
+                Assert.Null(Check(ui, Cig.TwoWorkers()));
+            }
+            finally
+            {
+                CultureInfo.DefaultThreadCurrentCulture = italiano;
+            }
+        }
+
+        [Fact]
+        public void WrongNumbersInTheCompanyAndMonthRecordsAreListed()
+        {
+            string[] records = Cig.TwoWorkers();
+            records[1] = Cig.Record(records[1], 143, "000000", 157, "000000000000");
+            records[4] = Cig.Record(records[4], 10, (Cig.Al.Year + 1).ToString());
+            records[7] = Cig.Record(records[7], 14, "13");
+            string[] errors = Check(new Ui(), records);
+            Assert.Contains("   2 - Numero decreto assente con data decreto impostata", errors);
+            Assert.Contains("   2 - Numero autorizzazione assente con data autorizzazione impostata", errors);
+            Assert.Contains("   5 - ROSSI/MARIO - Anno mensilita' assente/errato", errors);
+            Assert.Contains("   8 - BIANCHI/LAURA - Mese mensilita' errato", errors);
+        }
+
+        [Fact]
+        public void ACheckStoppedByAShortRecordLeavesTheFileClosed()
+        {
+            Ui ui = new Ui();
+            string[] records = Cig.TwoWorkers();
+            records[7] = records[7].Substring(0, 60);
+            Record.Exception(() => Check(ui, records));
+            Assert.True(Ui.Released(Path.Combine(ui.Folder + "_dati", "cig.txt")));
         }
 
         [Fact]
