@@ -286,11 +286,11 @@ namespace sm_cig_pdf
 
                 var fields = pdfReader.AcroFields.Fields.Keys;
                 String[] ele_array = new String[273];
-                fields.CopyTo(ele_array, 0);
-                
 
                 try
                 {
+                    // un modulo con piu' campi di quelli previsti e' di un'altra versione
+                    fields.CopyTo(ele_array, 0);
 
                     if (!((ele_array[47] == "MATRICOLA AZ") || (ele_array[46] == "MATRICOLA AZ") || (ele_array[49] == "MATRICOLA AZ") || (ele_array[48] == "MATRICOLA AZ")))
                     {
@@ -858,6 +858,8 @@ namespace sm_cig_pdf
                                 catch
                                 {
                                     MessageBox.Show("Errore gestione quadro anagrafico ! Lav.:" + textBox1.Text);
+                                    // senza il record 20 i record 30, 40 e 50 del lavoratore non vanno scritti
+                                    continue;
                                 }
 
                                 // ********************************************

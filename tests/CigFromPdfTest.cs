@@ -1,6 +1,8 @@
+using System;
 using System.IO;
 using System.Linq;
 using System.Windows.Forms;
+using iTextSharp.text;
 using iTextSharp.text.pdf;
 using NPOI.HSSF.UserModel;
 using Xunit;
@@ -78,19 +80,49 @@ namespace Tests
             Assert.Equal("13", copy.GetSheet("CIG_50").GetRow(1).GetCell(5).ToString());
         }
 
+        // a copy of a form, changed as another program would change it
+        private static void Stamp(string form, string copy, Action<PdfStamper> change)
+        {
+            PdfReader reader = new PdfReader(File.ReadAllBytes(form));
+            using (FileStream output = File.Create(copy))
+            {
+                PdfStamper stamper = new PdfStamper(reader, output);
+                change(stamper);
+                stamper.Close();
+            }
+        }
+
+        [Fact]
+        public void AWorkerWhoseFormCannotBeReadIsLeftOutWhole()
+        {
+            Ui ui = new Ui();
+            string pdfs = Pdfs(ui, Cig.TwoWorkers());
+            // Rossi's IBAN cut short, and a form of another version, with more fields than the SR41
+            string rossi = Path.Combine(pdfs, "0001_" + Cig.Rossi + ".pdf");
+            Stamp(rossi, rossi, stamper => stamper.AcroFields.SetField("iban", "IT60X05428111010000"));
+            Stamp(Path.Combine(pdfs, "0002_" + Cig.Bianchi + ".pdf"), Path.Combine(pdfs, "0003_ALTRO.pdf"), stamper =>
+            {
+                for (int i = 0; i < 40; i++)
+                {
+                    stamper.AddAnnotation(new TextField(stamper.Writer, new Rectangle(10, 10 + i, 20, 11 + i), "altro" + i).GetTextField(), 1);
+                }
+            });
+            string[] records = CigOf(ui, pdfs);
+
+            Assert.Contains("Errore gestione quadro anagrafico ! Lav.:ROSSI/MARIO", ui.Messages);
+            Assert.Contains(" Errore in lettura campi SR41: Versione non corretta del modello !", ui.Messages);
+            Assert.Equal(new[] { "00", "10", "20", "40", "80", "90" }, records.Select(record => record.Substring(0, 2)));
+            Assert.Equal("000001BIANCHI/LAURA", records[2].Substring(2, 19));
+            Assert.Equal("00000100000800", records[4].Substring(2, 14));
+        }
+
         [Fact]
         public void AnIbanWithSpacesIsCancelledAndTheWorkerPaidInCash()
         {
             Ui ui = new Ui();
             string pdfs = Pdfs(ui, Cig.TwoWorkers());
             string rossi = Path.Combine(pdfs, "0001_" + Cig.Rossi + ".pdf");
-            PdfReader form = new PdfReader(File.ReadAllBytes(rossi));
-            using (FileStream output = File.Create(rossi))
-            {
-                PdfStamper stamper = new PdfStamper(form, output);
-                stamper.AcroFields.SetField("iban", "IT60X0542811101000 00123456");
-                stamper.Close();
-            }
+            Stamp(rossi, rossi, stamper => stamper.AcroFields.SetField("iban", "IT60X0542811101000 00123456"));
             string[] records = CigOf(ui, pdfs);
 
             Assert.Contains("Cancellata la coordinata bancaria di ROSSI/MARIO: contiene degli spazi !", ui.Messages);
