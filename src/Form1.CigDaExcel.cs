@@ -101,6 +101,7 @@ namespace sm_cig_pdf
 
                 if (msg_xls != "")
                 {
+                    xlsConn.Close();
                     MessageBox.Show(msg_xls);
                 }
                 else

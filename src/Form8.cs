@@ -566,6 +566,7 @@ namespace sm_cig_pdf
                     }
 
                     rdr_ciclo_20.Close();
+                    conn_ciclo_20.Close();
                     file_rec.WriteEndElement();
                     file_rec.WriteEndElement();
                     file_rec.Close();
